@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DontDestroy : MonoBehaviour
+{
+	/// <summary>
+	/// Keeps this object across scene loads.
+	/// </summary>
+	private void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+}

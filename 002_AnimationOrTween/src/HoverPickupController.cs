@@ -1,0 +1,26 @@
+using Enums = Com.Zalmevel.Altworlds.Enums;
+
+using UnityEngine;
+
+/// <summary>
+/// Hover pickup; the sound is registered in Init before it is played.
+/// </summary>
+public class HoverPickupController : PickupController {
+	public override void Init() {
+		AudioClipManager.Instance.AddEffect(soundSettings.hoverPickupSound);
+		base.Init();
+	}
+
+	/// <summary>
+	/// The broadcast goes out before the base collection step.
+	/// </summary>
+	public override void OnTriggerEnter2D(Collider2D other) {
+		if(other != null && other.name == "ComboBreaker") {
+			return;
+		}
+		AudioClipManager.Instance.PlayEffect(soundSettings.hoverPickupSound, true);
+		Messenger.Broadcast<Enums.PickupType>("onPowerupCollected", Enums.PickupType.HOVER);
+		base.OnTriggerEnter2D(other);
+		Announcer.AnnouncePickup(Enums.PickupType.HOVER);
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Try pattern: read plainText only when TryDecrypt returns true.
+/// </summary>
+public interface IEncryption
+{
+    string Encrypt(string plainText, string password);
+    bool TryDecrypt(string cipherText, string password, out string plainText);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Enums = Com.Zalmevel.Altworlds.Enums;
+
+/// <summary>
+/// Component that tags an object with a pickup type.
+/// </summary>
+public class PickupType : MonoBehaviour {
+	public Enums.PickupType type;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+public class PlayButtonClick : MonoBehaviour {
+	
+	public void Play(){
+		AudioClipManager.Instance.PlayEffect("nggs_selectionv7", true);
+	}
+}

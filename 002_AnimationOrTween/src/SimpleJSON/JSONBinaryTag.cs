@@ -1,0 +1,16 @@
+namespace SimpleJSON
+{
+	/// <summary>
+	/// The values are set explicitly from 1; keep them stable if serialized.
+	/// </summary>
+	public enum JSONBinaryTag
+	{
+		Array = 1,
+		Class = 2,
+		Value = 3,
+		IntValue = 4,
+		DoubleValue = 5,
+		BoolValue = 6,
+		FloatValue = 7,
+	}
+}
