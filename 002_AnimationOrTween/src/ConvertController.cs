@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Enums;
 using UnityEngine;
 using Extra;
 
@@ -27,10 +26,10 @@ public class ConvertController : TimedEffectPowerupController<GenericParticleEff
 
     protected override void Init()
     {
-        mPickupType = PickupType.CONVERT;
+        mPickupType = Enums.PickupType.CONVERT;
         base.Init();
 
-        if ((GameData.availablePickups & PickupType.CONVERT) == PickupType.CONVERT)
+        if ((GameData.availablePickups & Enums.PickupType.CONVERT) == Enums.PickupType.CONVERT)
         {
             // Pools lightning effects under the scroller with the given sizes; only done when
             // CONVERT is available.

@@ -48,6 +48,17 @@ public class Enums
 	}
 	#endregion
 
+	#region Fonts
+	/// <summary>
+	/// Indexes AtlasManager.fonts, so the list holds one entry per value in this order.
+	/// </summary>
+	public enum Fonts
+	{
+		Main,
+		Title
+	}
+	#endregion
+
 	#region AssetQuality
 	public enum AssetQuality
 	{

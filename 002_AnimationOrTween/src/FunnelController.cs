@@ -1,5 +1,4 @@
 using System.Collections;
-using Enums;
 using UnityEngine;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class FunnelController : TimedPowerupController
         base.Init();
         // mPickupType is set after base.Init, so the base class's availability spawning sees the
         // old value; this class does its own check afterwards.
-        mPickupType = PickupType.FUNNEL;
+        mPickupType = Enums.PickupType.FUNNEL;
 
         if ((GameData.availablePickups & mPickupType) == mPickupType)
         {

@@ -1,4 +1,3 @@
-using Enums = Com.Zalmevel.Altworlds.Enums;
 
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enums = Com.Zalmevel.Altworlds.Enums;
 
 /// <summary>
 /// Component that tags an object with a pickup type.

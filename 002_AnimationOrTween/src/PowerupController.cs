@@ -1,4 +1,3 @@
-using Enums;
 using UnityEngine;
 
 /// <summary>
@@ -7,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public abstract class PowerupController : MonoBehaviour
 {
-    [BitMask(typeof(PickupType))]
+    [BitMask(typeof(Enums.PickupType))]
     [SerializeField]
     [Header("Powerup Controller")]
-    PickupType mutuallyExclusivePowerups;
+    Enums.PickupType mutuallyExclusivePowerups;
 
-    protected PickupType mPickupType;
+    protected Enums.PickupType mPickupType;
     protected bool mPaused;
 
     protected Character mCharacter1;
@@ -32,7 +31,7 @@ public abstract class PowerupController : MonoBehaviour
         // valid before any pickup message arrives.
         Init();
 
-        Messenger.AddListener<PickupType>("onPowerupCollected", OnPowerupStart);
+        Messenger.AddListener<Enums.PickupType>("onPowerupCollected", OnPowerupStart);
 
         Messenger.AddListener("onGamePaused",         OnPause);
         Messenger.AddListener("onGameUnpaused",       OnUnpause);
@@ -47,7 +46,7 @@ public abstract class PowerupController : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        Messenger.RemoveListener<PickupType>("onPowerupCollected", OnPowerupStart);
+        Messenger.RemoveListener<Enums.PickupType>("onPowerupCollected", OnPowerupStart);
 
         Messenger.RemoveListener("onGamePaused",         OnPause);
         Messenger.RemoveListener("onGameUnpaused",       OnUnpause);
@@ -71,11 +70,11 @@ public abstract class PowerupController : MonoBehaviour
     /// </summary>
     protected void OnEnd()
     {
-        Messenger.Broadcast<PickupType>("onPowerupEnd", mPickupType);
+        Messenger.Broadcast<Enums.PickupType>("onPowerupEnd", mPickupType);
         OnDeactivate();
     }
 
-    private void OnPowerupStart(PickupType pickup)
+    private void OnPowerupStart(Enums.PickupType pickup)
     {
         if (pickup == mPickupType)
         {
@@ -92,7 +91,7 @@ public abstract class PowerupController : MonoBehaviour
                 if (!mActive)
                 {
                     OnActivate();
-                    Messenger.Broadcast<PickupType>("onPowerupStart", pickup);
+                    Messenger.Broadcast<Enums.PickupType>("onPowerupStart", pickup);
                 }
             }
         }
@@ -113,7 +112,7 @@ public abstract class PowerupController : MonoBehaviour
         if (!mActive)
         {
             OnActivate();
-            Messenger.Broadcast<PickupType>("onPowerupStart", mPickupType);
+            Messenger.Broadcast<Enums.PickupType>("onPowerupStart", mPickupType);
         }
 
         Messenger.RemoveListener("onLeaveBonusArea", OnBonusTransitionEnd);

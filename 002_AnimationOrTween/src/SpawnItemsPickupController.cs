@@ -1,4 +1,3 @@
-using Enums = Com.Zalmevel.Altworlds.Enums;
 
 using System.Collections;
 using System.Collections.Generic;

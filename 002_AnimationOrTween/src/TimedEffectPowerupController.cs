@@ -1,5 +1,4 @@
 using System.Collections;
-using Enums;
 using UnityEngine;
 
 /// <summary>

@@ -1,0 +1,34 @@
+// Part of a plain stand-in of the NGUI plug-in: TweenScale, a tween of a transform's local scale.
+using UnityEngine;
+
+/// <summary>Tweens the local scale.</summary>
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	Vector3 value
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = from * (1f - factor) + to * factor;
+	}
+
+	/// <summary>Scales the object from its current local scale to <paramref name="scale"/>.</summary>
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
+		comp.from = comp.value;
+		comp.to = scale;
+		if (duration <= 0f)
+		{
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
+		return comp;
+	}
+}

@@ -1,0 +1,75 @@
+// Part of a plain stand-in of the Unity engine: Mathf, float maths as Unity names it.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>Float maths. Rounding to even, as Unity's Round and RoundToInt do.</summary>
+	public static class Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Acos(float f) { return (float)Math.Acos(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int i) { return Math.Abs(i); }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+		/// <summary>1 for zero and positive values, -1 for negative ones.</summary>
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		public static float LerpAngle(float a, float b, float t)
+		{
+			return a + DeltaAngle(a, b) * Clamp01(t);
+		}
+
+		public static float InverseLerp(float a, float b, float value)
+		{
+			return a == b ? 0f : Clamp01((value - a) / (b - a));
+		}
+
+		public static float MoveTowards(float current, float target, float maxDelta)
+		{
+			return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
+		}
+
+		public static float Repeat(float t, float length)
+		{
+			return Clamp(t - Floor(t / length) * length, 0f, length);
+		}
+
+		public static float PingPong(float t, float length)
+		{
+			t = Repeat(t, length * 2f);
+			return length - Abs(t - length);
+		}
+
+		/// <summary>The shortest signed angle from current to target, in degrees.</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
+
+		public static bool Approximately(float a, float b)
+		{
+			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
+		}
+	}
+}
