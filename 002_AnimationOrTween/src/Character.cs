@@ -642,7 +642,7 @@ public class Character : MonoBehaviour
 		// per the debug follow mode.
 		if (touchID == -4)
 		{
-			if (DebugSettings.followMode == DebugSettings.FollowMode.EXCLUDE)
+			if (DebugSettings.followMode == DebugSettings.CharacterFollowMode.FOLLOW_BEHIND)
 			{
 				stateMachine.SetCurrentState("Follow");
 			}

@@ -23,7 +23,7 @@ public class CharacterGrabbedState : CharacterState
 		{
 			// In NoOverlap mode a released character follows its partner. Otherwise it stays where
 			// it was dropped.
-			if(DebugSettings.followMode == FollowMode.NoOverlap)
+			if(DebugSettings.followMode == DebugSettings.CharacterFollowMode.FOLLOW_BEHIND)
 			{
 				owner.stateMachine.SetCurrentState("Follow");
 			}

@@ -29,7 +29,7 @@ public class FenceBreakController : MonoBehaviour
 			StartCoroutine(HideFence());
 			mTriggered = true;
 			AudioClipManager.Instance.PlayEffect("nggs_fencebreaksv1", usePriorityPlayback : true);
-			FarmerController.Taunt(forceTaunt : true);
+			FarmerController.Taunt(fence : true);
 		}
 	}
 

@@ -46,7 +46,7 @@ public class MultiplierController : TimedEffectPowerupController<GenericCombined
 		mConvertRoutine = StartCoroutine(ConvertItems());
 		
 		TweenAlpha.Begin(counterPanel.cachedGameObject, 0.3f, 1f);
-		counterLabel.text = GameData.collectedCandy.ToString("N0", CultureInfo.CurrentCulture);
+		counterLabel.text = GameData.collectedCandy.ToString("N0", CultureInfo.CurrentCultureInfo);
 		counterSprite.spriteName = counterSpriteName;
 		counterSprite.MakePixelPerfect();
 		

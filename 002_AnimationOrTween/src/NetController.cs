@@ -187,7 +187,7 @@ public class NetController : TimedPowerupController
 			// frame.
 			if (GameData.currentCollectedInNet != mCurrentJunkInNet)
 			{
-				counterLabel.text = GameData.currentCollectedInNet.ToString("N0", CultureInfo.CurrentCulture);
+				counterLabel.text = GameData.currentCollectedInNet.ToString("N0", CultureInfo.CurrentCultureInfo);
 				mCurrentJunkInNet = GameData.currentCollectedInNet;
 			}
 			

@@ -154,13 +154,13 @@ public class StoreScreen : MonoBehaviour
 
         // Defaults here differ from AddToItemList's empty default, so a fresh profile shows these
         // items highlighted only after a character is selected.
-        string currentEyewear           = SecurePlayerPrefs.GetString(characterPrefix + "-eyewear", "acc_glasses01");
-        string currentHeadwear          = SecurePlayerPrefs.GetString(characterPrefix + "-headwear", "acc_hat01");
-        string currentMisc              = SecurePlayerPrefs.GetString(characterPrefix + "-misc", "acc_mask01");
+        string currentEyewear           = SecurePlayerPrefs.GetString(characterPrefix + "-eyewear", "acc_glasses01", "PREFS_HASH_KEY_PLACEHOLDER");
+        string currentHeadwear          = SecurePlayerPrefs.GetString(characterPrefix + "-headwear", "acc_hat01", "PREFS_HASH_KEY_PLACEHOLDER");
+        string currentMisc              = SecurePlayerPrefs.GetString(characterPrefix + "-misc", "acc_mask01", "PREFS_HASH_KEY_PLACEHOLDER");
         // Goats are stored under the bare prefix key, with no suffix.
-        string currentGoat              = SecurePlayerPrefs.GetString(characterPrefix, string.Empty);
+        string currentGoat              = SecurePlayerPrefs.GetString(characterPrefix, string.Empty, "PREFS_HASH_KEY_PLACEHOLDER");
         // The environment is shared by both characters, not stored per character.
-        string currentEnvironment       = SecurePlayerPrefs.GetString("environment", GameManager.Instance.fieldSettings.tileSet.name);
+        string currentEnvironment       = SecurePlayerPrefs.GetString("environment", GameManager.Instance.fieldSettings.tileSet.name, "SAVEDATA_PASSWORD_PLACEHOLDER");
 
         foreach (ItemButton button in currentItemButtons)
         {
@@ -220,11 +220,11 @@ public class StoreScreen : MonoBehaviour
 
                 if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter1)
                 {
-                    SecurePlayerPrefs.SetString("character1-headwear", icon);
+                    SecurePlayerPrefs.SetString("character1-headwear", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 else if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter2)
                 {
-                    SecurePlayerPrefs.SetString("character2-headwear", icon);
+                    SecurePlayerPrefs.SetString("character2-headwear", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 Messenger.Broadcast("onWearableUpdated", currentSelectedCharacter);
             }
@@ -239,11 +239,11 @@ public class StoreScreen : MonoBehaviour
 
                 if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter1)
                 {
-                    SecurePlayerPrefs.SetString("character1-eyewear", icon);
+                    SecurePlayerPrefs.SetString("character1-eyewear", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 else if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter2)
                 {
-                    SecurePlayerPrefs.SetString("character2-eyewear", icon);
+                    SecurePlayerPrefs.SetString("character2-eyewear", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 Messenger.Broadcast("onWearableUpdated", currentSelectedCharacter);
             }
@@ -258,11 +258,11 @@ public class StoreScreen : MonoBehaviour
 
                 if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter1)
                 {
-                    SecurePlayerPrefs.SetString("character1-misc", icon);
+                    SecurePlayerPrefs.SetString("character1-misc", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 else if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter2)
                 {
-                    SecurePlayerPrefs.SetString("character2-misc", icon);
+                    SecurePlayerPrefs.SetString("character2-misc", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 Messenger.Broadcast("onWearableUpdated", currentSelectedCharacter);
             }
@@ -272,13 +272,13 @@ public class StoreScreen : MonoBehaviour
                 {
                     GameData.currentCharacter1  = CharacterData.GetCharacterInfo(icon);
                     currentSelectedCharacter.SetCharacterInfo(GameData.currentCharacter1);
-                    SecurePlayerPrefs.SetString("character1", icon);
+                    SecurePlayerPrefs.SetString("character1", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
                 else if (currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter2)
                 {
                     GameData.currentCharacter2  = CharacterData.GetCharacterInfo(icon);
                     currentSelectedCharacter.SetCharacterInfo(GameData.currentCharacter2);
-                    SecurePlayerPrefs.SetString("character2", icon);
+                    SecurePlayerPrefs.SetString("character2", icon, "PREFS_HASH_KEY_PLACEHOLDER");
                 }
 
                 // Voice line index comes from the icon's last two digits, 1-based: an icon ending
@@ -305,7 +305,7 @@ public class StoreScreen : MonoBehaviour
                 // "TEMP" is removed from the resource path only; the saved pref keeps the full
                 // tileset name.
                 GameManager.Instance.fieldSettings.tileSet  = Resources.Load("Tilesets/" + item.tileset.Replace("TEMP", string.Empty)) as TileSetSettings;
-                SecurePlayerPrefs.SetString("environment", item.tileset);
+                SecurePlayerPrefs.SetString("environment", item.tileset, "SAVEDATA_PASSWORD_PLACEHOLDER");
                 // The store reloads to show the new environment, so the voice coroutine runs on
                 // GameManager to outlive this screen.
                 GameManager.Instance.LoadLevel("store");
@@ -372,7 +372,7 @@ public class StoreScreen : MonoBehaviour
                                   itemsType == StoreData.ItemType.EYEWEAR ? "-eyewear" :
                                   itemsType == StoreData.ItemType.MISC ? "-misc" :
                                   itemsType == StoreData.ItemType.GOAT ? string.Empty : "-error";
-        string equippedWearable	= SecurePlayerPrefs.GetString(characterPrefix + keySuffix, string.Empty);
+        string equippedWearable	= SecurePlayerPrefs.GetString(characterPrefix + keySuffix, string.Empty, "PREFS_HASH_KEY_PLACEHOLDER");
 
         foreach (KeyValuePair<string, StoreData.ItemInfo> itemInfo in items)
         {
