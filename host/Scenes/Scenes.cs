@@ -11,18 +11,9 @@ public static class Scenes
 		Application.RegisterLevel("obb", ObbScene.Build);
 		Application.RegisterLevel("main", MainScene.Build);
 		Application.RegisterLevel("loading", LoadingScene.Build);
-		Application.RegisterLevel("game", Managed);
-		Application.RegisterLevel("gameover", Managed);
-		Application.RegisterLevel("powerupselect", Managed);
-		Application.RegisterLevel("store", Managed);
-	}
-
-	/// <summary>
-	/// A scene with only its UI root and the managers.
-	/// </summary>
-	private static void Managed()
-	{
-		Stage.Root();
-		Assets.GameManager();
+		Application.RegisterLevel("game", GameScene.Build);
+		Application.RegisterLevel("gameover", GameOverScene.Build);
+		Application.RegisterLevel("powerupselect", PowerupSelectScene.Build);
+		Application.RegisterLevel("store", StoreScene.Build);
 	}
 }

@@ -29,6 +29,17 @@ public static class Fresh
 	}
 
 	/// <summary>
+	/// A new start with no saved data, booted at a scene through the host.
+	/// </summary>
+	public static GameHost Boot(string scene)
+	{
+		Start();
+		GameHost host = new GameHost();
+		host.Boot(scene);
+		return host;
+	}
+
+	/// <summary>
 	/// A new start that keeps the saved data of the one before, as a restart of the player does.
 	/// </summary>
 	public static void Restart()
