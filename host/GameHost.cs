@@ -33,6 +33,18 @@ public class GameHost
 	}
 
 	/// <summary>
+	/// The setting GAME_PAGE_URL: the address PageUpdater refreshes the shipped pages from (empty
+	/// when unset, so a refresh fails and the local copy stays).
+	/// </summary>
+	public static string pageURL
+	{
+		get
+		{
+			return Environment.GetEnvironmentVariable("GAME_PAGE_URL") ?? string.Empty;
+		}
+	}
+
+	/// <summary>
 	/// True once the game has quit or the quit command was given.
 	/// </summary>
 	public bool finished

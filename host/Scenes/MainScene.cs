@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The main menu: play, store, options (music, sound effects, credits, how to play), more games
-/// and the exit prompt.
+/// The main menu: the localized title art, play, store, options (music, sound effects, credits,
+/// how to play, the privacy page), more games and the exit prompt.
 /// </summary>
 public static class MainScene
 {
@@ -33,6 +33,7 @@ public static class MainScene
 		Stage.OnClick(Stage.Button(exit.promptPanel.gameObject, "NoButton", "btn_no", 200f, 0f), exit, "OnNoClicked");
 
 		GameObject menu = Stage.Panel(root, "Menu").gameObject;
+		TitleImage(menu);
 		UIButton play = Stage.Button(menu, "PlayButton", "btn_play", 0f, 300f, 500, 200);
 		PowerupSelectButton playSelect = play.gameObject.AddComponent<PowerupSelectButton>();
 		playSelect.stingerSound = Assets.SplashStinger;
@@ -55,7 +56,8 @@ public static class MainScene
 		errorBox.alpha = 0f;
 		Stage.Set(moreButton, "errorPanel", moreGames);
 		Stage.Set(moreButton, "errorBox", errorBox);
-		Stage.Set(moreButton, "errorLabel", Stage.Label(errorBox.gameObject, "ErrorLabel", "", 0f, 0f, 12));
+		UILabel errorLabel = Stage.Label(errorBox.gameObject, "ErrorLabel", "", 0f, 0f, 12);
+		Stage.Set(moreButton, "errorLabel", errorLabel);
 		Stage.OnClick(more, moreButton, "OnButtonPressed");
 		Closer(moreGames.gameObject, moreButton, "ClosePanel");
 
@@ -75,12 +77,57 @@ public static class MainScene
 		Stage.OnClick(creditsButton, creditsOpener, "OnButtonClicked");
 		UIButton howToPlay = Stage.Button(options.gameObject, "HowToPlayButton", "btn_howtoplay", 0f, -100f, 400, 150);
 		Stage.OnClick(howToPlay, howToPlay.gameObject.AddComponent<HowToPlayButton>(), "OnButtonClicked");
+		UIButton privacy = Stage.Button(options.gameObject, "PrivacyButton", "btn_privacy", 0f, -350f, 400, 150);
+		PageUpdater page = privacy.gameObject.AddComponent<PageUpdater>();
+		page.pageName = "privacy.html";
+		page.remoteURL = GameHost.pageURL;
+		Stage.OnClick(privacy, page, "UpdatePage");
 		Closer(options.gameObject, optionsOpener, "ClosePanel");
 
-		Stage.Label(credits.gameObject, "CreditsText", "Made by a small team.", 0f, 300f);
+		UILabel creditsText = Stage.Label(credits.gameObject, "CreditsText", "Made by a small team.", 0f, 300f);
 		ClosePanelButton creditsCloser = Stage.Child(credits.gameObject, "CreditsCloser").AddComponent<ClosePanelButton>();
 		Stage.Set(creditsCloser, "creditsPanel", credits);
 		Closer(credits.gameObject, creditsCloser, "OnButtonClicked");
+
+		// Labels take a font with the language's letters; the error text is body text, the rest of
+		// the title screen takes the title look.
+		FontLocalizationSettings fonts = ScriptableObject.CreateInstance<FontLocalizationSettings>();
+		FontLocalizationSettings.LanguageFont french = new FontLocalizationSettings.LanguageFont();
+		french.language = "French";
+		french.font = Resources.Load<Font>("Fonts/FrenchBody");
+		french.titleScreenFont = Resources.Load<Font>("Fonts/FrenchTitle");
+		fonts.languages.Add(french);
+		Localize(creditsText, fonts, false);
+		Localize(errorLabel, fonts, true);
+	}
+
+	/// <summary>
+	/// The title art, loaded for the language from Resources (SD/Localized/&lt;language&gt;/title);
+	/// the longer French title sits a little lower.
+	/// </summary>
+	private static void TitleImage(GameObject menu)
+	{
+		GameObject title = Stage.Child(menu, "TitleImage", 0f, 650f);
+		UITexture texture = title.AddComponent<UITexture>();
+		texture.width = 800;
+		texture.height = 300;
+		texture.depth = 1;
+		LocalizeImage image = title.AddComponent<LocalizeImage>();
+		image.imageName = "title";
+		image.resourcePath = "Localized";
+		image.makePixelPerfect = false;
+		image.languageOptions = new LocalizeImage.LanguageOptions[]
+		{
+			new LocalizeImage.LanguageOptions { language = "English", localPositionOffset = Vector3.zero },
+			new LocalizeImage.LanguageOptions { language = "French", localPositionOffset = new Vector3(0f, -40f, 0f) },
+		};
+	}
+
+	private static void Localize(UILabel label, FontLocalizationSettings fonts, bool ignoreTitleScreen)
+	{
+		LocalizeFont localize = label.gameObject.AddComponent<LocalizeFont>();
+		Stage.Set(localize, "fontSettings", fonts);
+		Stage.Set(localize, "ignoreTitleScreen", ignoreTitleScreen);
 	}
 
 	/// <summary>

@@ -24,7 +24,19 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<string, Action>> sLevels = new List<KeyValuePair<string, Action>>();
 		internal static int sLoadedLevel = -1;
 
-		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityPlayer");
+		static string sPersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityPlayer");
+
+		/// <summary>Where saved data lives; as in Unity, the folder exists when it is read.</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				Directory.CreateDirectory(sPersistentDataPath);
+				return sPersistentDataPath;
+			}
+			set { sPersistentDataPath = value; }
+		}
+
 		public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static SystemLanguage systemLanguage = LanguageOf(System.Globalization.CultureInfo.CurrentUICulture);
 		public static int targetFrameRate = -1;
