@@ -144,13 +144,17 @@ public static partial class Assets
 	}
 
 	/// <summary>
-	/// The game manager with its clips and settings, after the atlas manager, as the scenes after
-	/// the splash hold it; a second one destroys itself and the first lives on.
+	/// The game manager with its clips and settings and the announcer, after the atlas manager, as
+	/// the scenes after the splash hold them; a second one destroys itself and the first lives on.
 	/// </summary>
 	public static GameManager GameManager()
 	{
 		AtlasManager();
-		GameManager manager = Stage.Child(null, "GameManager").AddComponent<GameManager>();
+		GameObject managers = Stage.Child(null, "GameManager");
+		GameManager manager = managers.AddComponent<GameManager>();
+		// The announcer lives on with the game manager, so a line playing through a scene load
+		// still ends.
+		managers.AddComponent<Announcer>();
 		manager.loadingPrefab = mLoadingPrefab;
 		manager.buttonClickSound = Clip("nggs_buttonclickv1", 0.5f);
 		manager.gameOverSound = Clip("nggs_gameoverv1", 2f);

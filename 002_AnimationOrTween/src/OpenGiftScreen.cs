@@ -98,6 +98,8 @@ public class OpenGiftScreen : MonoBehaviour
     public void Show(string openSound, Action onScreenClosed = null, Action onGiftOpened = null)
     {
         this.openSound = openSound;
+        coinsToFly = 10;
+        coinsToAddOnEnd.Clear();
 
         coinsBankLabel.UpdateValue();
         this.prizeToUnlock = PrizeData.GetNextToUnlock();
@@ -340,8 +342,9 @@ public class OpenGiftScreen : MonoBehaviour
         // The screen cannot close before the gift has been opened.
         if (giftIconSprite.enabled == true) return;
 
-        // Exposes the last prize amount statically for code that runs after the screen is closed.
-        CoinPrize = coinPrize;
+        // Adds up this results screen's prizes statically for code that runs after the screen is
+        // closed.
+        CoinPrize += coinPrize;
 
         gameOverScreenCoinBankLabel.GetComponent<CoinsBankLabel>().UpdateValue();
         this.gameOverScreenCoinBankBackgroundSprite.alpha = 1f;
