@@ -81,6 +81,7 @@ public static partial class Assets
 		mTouchSettings = ScriptableObject.CreateInstance<CharacterTouchSettings>();
 		mPowerupSettings = ScriptableObject.CreateInstance<PowerupSettings>();
 		BuildAtlases();
+		BuildRoundAssets();
 	}
 
 	/// <summary>
