@@ -10,8 +10,6 @@ using UnityEngine;
 /// </summary>
 public class GameHost
 {
-	private bool mQuit;
-
 	/// <summary>
 	/// Settings come from the environment: GAME_DATA_PATH (where saved data lives) and
 	/// GAME_LANGUAGE (the system language the game sees, a SystemLanguage name).
@@ -45,13 +43,13 @@ public class GameHost
 	}
 
 	/// <summary>
-	/// True once the game has quit or the quit command was given.
+	/// True once the game has quit, by itself or by the quit command.
 	/// </summary>
 	public bool finished
 	{
 		get
 		{
-			return mQuit || Application.quitRequested;
+			return Application.quitRequested;
 		}
 	}
 
@@ -99,7 +97,8 @@ public class GameHost
 				Console.Write(Show());
 				break;
 			case "quit":
-				mQuit = true;
+				// The player quits as Unity's does: OnApplicationQuit, and the preferences written.
+				Application.Quit();
 				break;
 			default:
 				Console.WriteLine("unknown command: " + words[0]);

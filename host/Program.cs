@@ -16,6 +16,10 @@ public static class Program
 		{
 			host.Execute(line);
 		}
+		if (!host.finished)
+		{
+			host.Execute("quit");
+		}
 		return 0;
 	}
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The main menu: the localized title art, play, store, options (music, sound effects, credits,
-/// how to play, the privacy page), more games and the exit prompt.
+/// The main menu: the localized title art, the chosen goats, play, store, options (music, sound
+/// effects, credits, how to play, the privacy page), more games and the exit prompt.
 /// </summary>
 public static class MainScene
 {
@@ -44,6 +44,14 @@ public static class MainScene
 		storeButton.stingerSound = Assets.SplashStinger;
 		Stage.Set(storeButton, "badge", Stage.Sprite(store.gameObject, "Badge", "badge_new", 200f, 80f, 80, 80, 4).gameObject);
 		Stage.OnClick(store, storeButton, "OnButtonClicked");
+
+		// The chosen goats in their wearables, tied by the rope, between the store and options.
+		AudioClipManager.Instance.AddEffect(Assets.GoatBleats());
+		Assets.Rope(menu);
+		CharacterSpawner goats = Stage.Child(menu, "CharacterSpawner").AddComponent<CharacterSpawner>();
+		goats.characterPrefab = Assets.MenuGoat;
+		goats.character1SpawnPoint = Stage.Child(goats.gameObject, "SpawnPoint1", -250f, -320f).AddComponent<UIWidget>();
+		goats.character2SpawnPoint = Stage.Child(goats.gameObject, "SpawnPoint2", 250f, -320f).AddComponent<UIWidget>();
 
 		UIButton optionsButton = Stage.Button(menu, "OptionsButton", "btn_options", -300f, -600f, 200, 200);
 		OptionsButton optionsOpener = optionsButton.gameObject.AddComponent<OptionsButton>();

@@ -222,8 +222,7 @@ public class MainMenuTests
 		Assert.Single(heard);
 
 		GameData.coins = 100;
-		Place<HomeButton>("StoreHomeButton", "GoToPreviousLevel");
-		host.Click("StoreHomeButton");
+		Assert.True(host.Click("HomeButton"));
 		Assert.Equal(new[] { "store", "loading", "main" }, Loads(host, 2f));
 		Assert.Contains("Badge [badge_new]", host.Show());
 	}

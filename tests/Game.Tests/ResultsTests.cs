@@ -248,6 +248,12 @@ public class ResultsTests : IDisposable
 		GameData.mostCollectedInNetAtOnce = net;
 		GameData.highestCombo = combo;
 		GameData.score = junk;
+		// A round never ends where goats only stand for show (the menu, the store).
+		if (CharacterSpawner.Current != null && Application.loadedLevelName != "game")
+		{
+			Application.LoadLevel("loading");
+			host.Wait(Frame);
+		}
 		Messenger.Broadcast("onGameOver");
 		Assert.True(Until(host, () => GameObject.Find("loadingPanel(Clone)") != null, 4f));
 		Assert.True(Until(host, () => GameObject.Find("loadingPanel(Clone)") == null, 2f));
