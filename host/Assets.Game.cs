@@ -155,7 +155,7 @@ public static partial class Assets
 
 	/// <summary>
 	/// Every clip the round's code plays by name: the announcer's and the farmer's lines (from the
-	/// code's own name fields), the goats' bleats, the fence and the pit.
+	/// code's own name fields), the goats' bleats, the fence, the pit and the hazards.
 	/// </summary>
 	public static ExtendedAudioClip[] RoundSounds()
 	{
@@ -170,6 +170,7 @@ public static partial class Assets
 		}
 		clips.Add(Clip("nggs_fencebreaksv1"));
 		clips.Add(Clip("nggs_fallinholev2"));
+		clips.AddRange(HazardSounds());
 		return clips.ToArray();
 	}
 
@@ -411,7 +412,7 @@ public static partial class Assets
 		character.loadAsMenuItem = menuItem;
 		character.loadAsStoreItem = storeItem;
 		character.ghostMaskSprite = ghostMask;
-		character.fallTweens = new UITweener[0];
+		character.fallTweens = FallTweens(goat);
 		character.minimumBlinkDelay = 2f;
 		character.maximumBlinkDelay = 5f;
 		character.unblinkDelay = 0.15f;
@@ -487,8 +488,8 @@ public static partial class Assets
 	}
 
 	/// <summary>
-	/// A segment: its ground (pivoted at the bottom, at the origin), its transition strip and its
-	/// tip box. The prefab arrays of hazards stay empty until the hazards fill them.
+	/// A segment: its ground (pivoted at the bottom, at the origin), its transition strip, its
+	/// tip box and the prefabs of its hazards.
 	/// </summary>
 	private static Segment Segment(GameObject scroller, string name, float y)
 	{
@@ -499,6 +500,7 @@ public static partial class Assets
 		segment.transitionSegment = strip.AddComponent<Segment>();
 		segment.transitionSegment.field = Ground(strip, 160);
 		segment.tipBox = TipBox(go, segment);
+		Hazards(segment);
 		return segment;
 	}
 

@@ -54,6 +54,7 @@ public class CustomSpring : MonoBehaviour
 		if (mActiveColliders.Count == 0)
 		{
 			//Update will spring the character back into place after they leave the spring.
+			mColliderStartPos								= RestPosition();
 			Vector2 dist                                    = mColliderStartPos - mCollider.worldColliderPosition;
 			// The step grows with squared distance from rest: at a distance of 0.1 the step is
 			// strength × (1 + 0.01 × 150) = 2.5 × strength.
@@ -76,6 +77,7 @@ public class CustomSpring : MonoBehaviour
 	void UpdateCollision(WorldColliderInfo other)
 	{
 		//try to stop at the end.
+		mColliderStartPos									= RestPosition();
 		Vector2 dist                                        = mColliderStartPos - mCollider.worldColliderPosition;
 
 		float force                                         = mWorldStrength + mWorldStrength * (dist.sqrMagnitude * mSpringynessFactor);
@@ -101,6 +103,16 @@ public class CustomSpring : MonoBehaviour
 			mCollider.transform.localPosition               = mStartPos;
 			enabled                                         = false;
 		}
+	}
+
+	/// <summary>
+	/// The collider's rest spot in world space now: its start spot moves with the parent (a
+	/// scrolling segment), so the spot taken at Start would be left behind.
+	/// </summary>
+	private Vector2 RestPosition()
+	{
+		Transform parent = mCollider.transform.parent;
+		return (parent != null ? (Vector2)parent.TransformPoint(mStartPos) : mStartPos) + mCollider.center;
 	}
 
 	private float AngleFromLawOfCosines(float o, float s1, float s2)

@@ -48,7 +48,7 @@ public class ThrowerEnemyController : EnemyController
 	{
 		base.Init();
 		// Each thrower gives its projectile prefab a pool tied to this object.
-		projectilePrefab.AddSelfToPool( gameObject, 5, 2, true );
+		projectilePrefab.AddSelfToPool<ThrowerProjectile>( gameObject, 5, 2, true );
 		mVigettePulse = FindObjectOfType<VignettePulse>();
 		mCurrentProjectiles = new List<ThrowerProjectile>();
 	}

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -118,12 +119,20 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A deep copy of a serialized value: arrays, lists and [Serializable] classes are copied;
-		/// an Object inside the cloned tree becomes its clone, any other is kept.
+		/// A deep copy of a serialized value: arrays, lists and [Serializable] classes and structs are
+		/// copied; an Object inside the cloned tree becomes its clone, any other is kept.
 		/// </summary>
 		static object Copy(object value, Dictionary<Object, Object> map)
 		{
-			if (value == null || value is string || value.GetType().IsValueType) return value;
+			if (value == null || value is string) return value;
+			if (value.GetType().IsValueType)
+			{
+				if (!value.GetType().IsDefined(typeof(SerializableAttribute), false)) return value;
+				// A [Serializable] struct is copied field by field, so references in it are remapped too.
+				object box = RuntimeHelpers.GetObjectValue(value);
+				CopyFields(value, box, map);
+				return box;
+			}
 			if (value is Object)
 			{
 				Object clone;
