@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The hazards of a round: each is spawned through its segment's pool a little ahead of the held
@@ -367,22 +368,6 @@ public class HazardTests
 		}
 	}
 
-	private static Character Goat1
-	{
-		get
-		{
-			return CharacterSpawner.Current.spawnedCharacter1;
-		}
-	}
-
-	private static Character Goat2
-	{
-		get
-		{
-			return CharacterSpawner.Current.spawnedCharacter2;
-		}
-	}
-
 	/// <summary>
 	/// A round of a player who has seen the tutorial, with the first goat held.
 	/// </summary>
@@ -439,41 +424,5 @@ public class HazardTests
 		T spawned = list(segment).SpawnItem(prefab, segment.transform.InverseTransformPoint(point));
 		Assert.NotNull(spawned);
 		return spawned;
-	}
-
-	private static void WaitUntil(GameHost host, Func<bool> done, float seconds)
-	{
-		for (float waited = 0f; waited < seconds && !done(); waited += 0.05f)
-		{
-			host.Wait(0.05f);
-		}
-		Assert.True(done());
-	}
-
-	/// <summary>
-	/// Collects what the game logs (its errors among it) until disposed.
-	/// </summary>
-	private static StringWriter Capture()
-	{
-		TextWriter console = Console.Out;
-		CapturedLog log = new CapturedLog(console);
-		Console.SetOut(log);
-		return log;
-	}
-
-	private sealed class CapturedLog : StringWriter
-	{
-		private readonly TextWriter mConsole;
-
-		public CapturedLog(TextWriter console)
-		{
-			mConsole = console;
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			Console.SetOut(mConsole);
-			base.Dispose(disposing);
-		}
 	}
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class MainMenuTests
 {
@@ -47,24 +48,6 @@ public class MainMenuTests
 			Messenger.AddListener(name, () => heard.Add(name));
 		}
 		return heard;
-	}
-
-	/// <summary>
-	/// The scenes loaded one after the other while the host runs that long, starting with the
-	/// one loaded now.
-	/// </summary>
-	private static string[] Loads(GameHost host, float seconds)
-	{
-		List<string> scenes = new List<string> { Application.loadedLevelName };
-		for (float waited = 0f; waited < seconds; waited += Engine.frameTime)
-		{
-			host.Wait(Engine.frameTime);
-			if (Application.loadedLevelName != scenes[scenes.Count - 1])
-			{
-				scenes.Add(Application.loadedLevelName);
-			}
-		}
-		return scenes.ToArray();
 	}
 
 	/// <summary>

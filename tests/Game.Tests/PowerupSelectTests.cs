@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class PowerupSelectTests
 {
@@ -185,11 +186,6 @@ public class PowerupSelectTests
 		}
 		buttons.Sort((a, b) => a.position.x.CompareTo(b.position.x));
 		return buttons.ConvertAll(b => b.name).ToArray();
-	}
-
-	private static string Label(string name)
-	{
-		return GameObject.Find(name).GetComponent<UILabel>().text;
 	}
 
 	private static UISprite Icon(int slot)

@@ -9,20 +9,14 @@ public class ResultsTests : IDisposable
 {
 	private const float Frame = 1f / 60f;
 
-	private readonly TextWriter mOut = Console.Out;
-	private readonly StringWriter mLog = new StringWriter();
-
 	/// <summary>
-	/// Collects what the game logs during the test.
+	/// What the game logs during the test.
 	/// </summary>
-	public ResultsTests()
-	{
-		Console.SetOut(mLog);
-	}
+	private readonly StringWriter mLog = Play.Capture();
 
 	public void Dispose()
 	{
-		Console.SetOut(mOut);
+		mLog.Dispose();
 	}
 
 	[Fact]

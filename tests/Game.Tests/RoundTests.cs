@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class RoundTests
 {
@@ -278,22 +279,6 @@ public class RoundTests
 		Assert.False(Rope.Current.chainActive);
 	}
 
-	private static Character Goat1
-	{
-		get
-		{
-			return CharacterSpawner.Current.spawnedCharacter1;
-		}
-	}
-
-	private static Character Goat2
-	{
-		get
-		{
-			return CharacterSpawner.Current.spawnedCharacter2;
-		}
-	}
-
 	/// <summary>
 	/// A round of a player who has seen the tutorial, with the field tuned first if asked.
 	/// </summary>
@@ -320,15 +305,6 @@ public class RoundTests
 		host.Touch(GameHost.ScreenPointOf(goat.gameObject));
 	}
 
-	private static void WaitUntil(GameHost host, Func<bool> done, float seconds)
-	{
-		for (float waited = 0f; waited < seconds && !done(); waited += 0.1f)
-		{
-			host.Wait(0.1f);
-		}
-		Assert.True(done());
-	}
-
 	/// <summary>
 	/// The lowest junk still on the ground ahead of the held goat.
 	/// </summary>
@@ -347,32 +323,5 @@ public class RoundTests
 			}
 		}
 		return next;
-	}
-
-	/// <summary>
-	/// Collects what the game logs (its errors among it) until disposed.
-	/// </summary>
-	private static StringWriter Capture()
-	{
-		TextWriter console = Console.Out;
-		CapturedLog log = new CapturedLog(console);
-		Console.SetOut(log);
-		return log;
-	}
-
-	private sealed class CapturedLog : StringWriter
-	{
-		private readonly TextWriter mConsole;
-
-		public CapturedLog(TextWriter console)
-		{
-			mConsole = console;
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			Console.SetOut(mConsole);
-			base.Dispose(disposing);
-		}
 	}
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class StoreTests : IDisposable
 {
@@ -13,20 +14,14 @@ public class StoreTests : IDisposable
 	private const string Goat03 = "11111 - goat03";
 	private const string Goat05 = "11111 - goat05";
 
-	private readonly TextWriter mOut = Console.Out;
-	private readonly StringWriter mLog = new StringWriter();
-
 	/// <summary>
-	/// Collects what the game logs during the test.
+	/// What the game logs during the test.
 	/// </summary>
-	public StoreTests()
-	{
-		Console.SetOut(mLog);
-	}
+	private readonly StringWriter mLog = Play.Capture();
 
 	public void Dispose()
 	{
-		Console.SetOut(mOut);
+		mLog.Dispose();
 	}
 
 	[Fact]
@@ -243,46 +238,12 @@ public class StoreTests : IDisposable
 	}
 
 	/// <summary>
-	/// The scenes loaded one after the other while the host runs that long, starting with the
-	/// one loaded now.
-	/// </summary>
-	private static string[] Loads(GameHost host, float seconds)
-	{
-		List<string> scenes = new List<string> { Application.loadedLevelName };
-		for (float waited = 0f; waited < seconds; waited += Engine.frameTime)
-		{
-			host.Wait(Engine.frameTime);
-			if (Application.loadedLevelName != scenes[scenes.Count - 1])
-			{
-				scenes.Add(Application.loadedLevelName);
-			}
-		}
-		return scenes.ToArray();
-	}
-
-	/// <summary>
 	/// Both goats share a name, so the second is clicked where it stands.
 	/// </summary>
 	private static void Click(GameHost host, Character goat)
 	{
 		host.Touch(GameHost.ScreenPointOf(goat.gameObject));
 		host.Release();
-	}
-
-	private static Character Goat1
-	{
-		get
-		{
-			return CharacterSpawner.Current.spawnedCharacter1;
-		}
-	}
-
-	private static Character Goat2
-	{
-		get
-		{
-			return CharacterSpawner.Current.spawnedCharacter2;
-		}
 	}
 
 	private static UIPanel PurchaseScreen
@@ -318,15 +279,5 @@ public class StoreTests : IDisposable
 	private static string Ground()
 	{
 		return UnityEngine.Object.FindObjectOfType<SegmentScroller>().segments[0].field.spriteName;
-	}
-
-	private static string Label(string path)
-	{
-		return GameObject.Find(path).GetComponent<UILabel>().text;
-	}
-
-	private static string Sprite(string path)
-	{
-		return GameObject.Find(path).GetComponent<UISprite>().spriteName;
 	}
 }
