@@ -135,13 +135,13 @@ public static partial class Assets
 		critter.minimumChompDelay = 1f;
 		critter.maximumChompDelay = 3f;
 		critter.stopChompDelay = 1f;
-		SetSerialized(critter, "bodySprite", mGopher.GetComponent<UISprite>());
-		SetSerialized(critter, "eyesSprite", eyes);
-		SetSerialized(critter, "mouthSprite", mouth);
-		SetSerialized(critter, "mouthSpriteAnimation", chomp);
-		SetSerialized(critter, "screenFlashDuration", 0.4f);
-		SetSerialized(critter, "screenFlashColor", new Color(1f, 0f, 0f, 0.6f));
-		SetSerialized(critter, "hitSounds", Clips("critter_hit01", "critter_hit02"));
+		Stage.Set(critter, "bodySprite", mGopher.GetComponent<UISprite>());
+		Stage.Set(critter, "eyesSprite", eyes);
+		Stage.Set(critter, "mouthSprite", mouth);
+		Stage.Set(critter, "mouthSpriteAnimation", chomp);
+		Stage.Set(critter, "screenFlashDuration", 0.4f);
+		Stage.Set(critter, "screenFlashColor", new Color(1f, 0f, 0f, 0.6f));
+		Stage.Set(critter, "hitSounds", Clips("critter_hit01", "critter_hit02"));
 		return mGopher;
 	}
 
@@ -158,7 +158,7 @@ public static partial class Assets
 		mPit.AddComponent<CircleCollider2D>().radius = 100f;
 		ObstacleController pit = mPit.AddComponent<ObstacleController>();
 		pit.springSettings = new SpringAttacher();
-		SetSerialized(pit, "type", ObstacleController.ObstacleType.PIT);
+		Stage.Set(pit, "type", ObstacleController.ObstacleType.PIT);
 		return mPit;
 	}
 
@@ -179,8 +179,8 @@ public static partial class Assets
 		AnimatedObstacleController pool = mTarPool.AddComponent<AnimatedObstacleController>();
 		pool.springSettings = new SpringAttacher();
 		pool.animations = new UISpriteAnimation[] { Animation(left, "tar_bubble_", 6, 12, false), Animation(right, "tar_bubble_", 6, 12, false) };
-		SetSerialized(pool, "type", ObstacleController.ObstacleType.POOL);
-		SetSerialized(pool, "splashPrefab", Splash());
+		Stage.Set(pool, "type", ObstacleController.ObstacleType.POOL);
+		Stage.Set(pool, "splashPrefab", Splash());
 		return mTarPool;
 	}
 
@@ -231,8 +231,8 @@ public static partial class Assets
 		ChasmObstacleController chasm = mChasm.AddComponent<ChasmObstacleController>();
 		chasm.springSettings = new SpringAttacher();
 		chasm.animations = new UISpriteAnimation[] { Animation(left, "chasm_rocks_", 6, 12, false), Animation(right, "chasm_rocks_", 6, 12, false) };
-		SetSerialized(chasm, "type", ObstacleController.ObstacleType.PIT);
-		SetSerialized(chasm, "bridgeCollider", bridgeCollider);
+		Stage.Set(chasm, "type", ObstacleController.ObstacleType.PIT);
+		Stage.Set(chasm, "bridgeCollider", bridgeCollider);
 		return mChasm;
 	}
 
@@ -256,27 +256,27 @@ public static partial class Assets
 		water.depth = 2;
 		water.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1080f, 500f);
 		ScrollTextureUVX flow = water.gameObject.AddComponent<ScrollTextureUVX>();
-		SetSerialized(flow, "texture", water);
-		SetSerialized(flow, "scrollSpeed", 0.25f);
+		Stage.Set(flow, "texture", water);
+		Stage.Set(flow, "scrollSpeed", 0.25f);
 
 		UISprite boatSprite = AtlasSprite(mRiver, "Boat", atlas, "river_boat", -300f, -100f, 240, 700, 4);
 		CharacterCollidedFlag boatFlag = Flag(boatSprite.gameObject);
 		RiverBoat boat = boatSprite.gameObject.AddComponent<RiverBoat>();
-		SetSerialized(boat, "collidedFlag", boatFlag);
-		SetSerialized(boat, "endYPosition", 150f);
-		SetSerialized(boat, "audioLoop", Clip("river_boat_oars", 1f, true));
+		Stage.Set(boat, "collidedFlag", boatFlag);
+		Stage.Set(boat, "endYPosition", 150f);
+		Stage.Set(boat, "audioLoop", Clip("river_boat_oars", 1f, true));
 
 		UISprite bridge = AtlasSprite(mRiver, "Bridge", atlas, "river_bridge", 300f, 0f, 240, 700, 3);
 		CharacterCollidedFlag bridgeFlag = Flag(bridge.gameObject);
-		SetSerialized(bridge.gameObject.AddComponent<PlaySoundWhileCharacterIsInside>(), "sound", BridgeSound);
+		Stage.Set(bridge.gameObject.AddComponent<PlaySoundWhileCharacterIsInside>(), "sound", BridgeSound);
 
 		RiverBoatObstacleController river = mRiver.AddComponent<RiverBoatObstacleController>();
 		river.springSettings = new SpringAttacher();
-		SetSerialized(river, "type", ObstacleController.ObstacleType.POOL);
-		SetSerialized(river, "splashPrefab", Splash());
-		SetSerialized(river, "boat", boat);
-		SetSerialized(river, "boatFlag", boatFlag);
-		SetSerialized(river, "bridgeFlag", bridgeFlag);
+		Stage.Set(river, "type", ObstacleController.ObstacleType.POOL);
+		Stage.Set(river, "splashPrefab", Splash());
+		Stage.Set(river, "boat", boat);
+		Stage.Set(river, "boatFlag", boatFlag);
+		Stage.Set(river, "bridgeFlag", bridgeFlag);
 		return mRiver;
 	}
 
@@ -301,9 +301,9 @@ public static partial class Assets
 		{
 			mPig = Charger<PigEnemyController>("Pig", "pig");
 			BobbingAnimationController bobbing = mPig.GetComponent<BobbingAnimationController>();
-			SetSerialized(bobbing, "bobbingSprites", mPig.GetComponentsInChildren<UISprite>());
-			SetSerialized(bobbing, "bobDistance", 16f);
-			SetSerialized(bobbing, "bobDuration", 0.15f);
+			Stage.Set(bobbing, "bobbingSprites", mPig.GetComponentsInChildren<UISprite>());
+			Stage.Set(bobbing, "bobDistance", 16f);
+			Stage.Set(bobbing, "bobDuration", 0.15f);
 		}
 		return mPig;
 	}
@@ -319,7 +319,7 @@ public static partial class Assets
 		}
 		mRabbit = Thrower<ThrowerEnemyController>("Rabbit", "rabbit", Egg());
 		UISprite body = mRabbit.transform.Find("Body").GetComponent<UISprite>();
-		SetSerialized(mRabbit.GetComponent<ThrowerEnemyController>(), "throwAnimation", Animation(body, "rabbit_throw_", 4, 12, false));
+		Stage.Set(mRabbit.GetComponent<ThrowerEnemyController>(), "throwAnimation", Animation(body, "rabbit_throw_", 4, 12, false));
 		return mRabbit;
 	}
 
@@ -336,10 +336,10 @@ public static partial class Assets
 		UISprite body = mNinja.transform.Find("Body").GetComponent<UISprite>();
 		UISprite whoosh = AtlasSprite(mNinja, "Whoosh", ReferenceAtlas(Enums.Atlases.Ingame1), "whoosh_1", 60f, 40f, 120, 120, 7);
 		NinjaEnemyController ninja = mNinja.GetComponent<NinjaEnemyController>();
-		SetSerialized(ninja, "idleAnimation", Animation(body, "ninja_idle_", 4, 8, true));
-		SetSerialized(ninja, "throwAnimation", Animation(body, "ninja_throw_", 4, 12, false));
-		SetSerialized(ninja, "whooshSprite", whoosh);
-		SetSerialized(ninja, "whooshAnimation", Animation(whoosh, "whoosh_", 5, 20, false));
+		Stage.Set(ninja, "idleAnimation", Animation(body, "ninja_idle_", 4, 8, true));
+		Stage.Set(ninja, "throwAnimation", Animation(body, "ninja_throw_", 4, 12, false));
+		Stage.Set(ninja, "whooshSprite", whoosh);
+		Stage.Set(ninja, "whooshAnimation", Animation(whoosh, "whoosh_", 5, 20, false));
 		return mNinja;
 	}
 
@@ -357,12 +357,12 @@ public static partial class Assets
 		UISprite body = mYeti.transform.Find("Body").GetComponent<UISprite>();
 		UISprite arm = AtlasSprite(mYeti, "Arm", ReferenceAtlas(Enums.Atlases.Ingame1), "yeti_arm_down", 70f, 30f, 80, 120, 7);
 		ThrowerCustomAnimatedEnemy yeti = mYeti.GetComponent<ThrowerCustomAnimatedEnemy>();
-		SetSerialized(yeti, "sprites", new UISprite[] { body, arm });
+		Stage.Set(yeti, "sprites", new UISprite[] { body, arm });
 		string[] frames = new string[] { "yeti_body_1", "yeti_body_2", "yeti_arm_down", "yeti_arm_up" };
 		CustomSpriteAnimationSequence idle = Sequence(mYeti, frames, 4f, true, body, new int[] { 0, 1 }, arm, new int[] { 2, 2 });
 		CustomSpriteAnimationSequence toss = Sequence(mYeti, frames, 10f, false, body, new int[] { 0, 0, 1 }, arm, new int[] { 3, 3, 2 });
-		SetSerialized(yeti, "customIdleAnimation", idle);
-		SetSerialized(yeti, "customThrowAnimation", toss);
+		Stage.Set(yeti, "customIdleAnimation", idle);
+		Stage.Set(yeti, "customThrowAnimation", toss);
 		return mYeti;
 	}
 
@@ -553,10 +553,10 @@ public static partial class Assets
 		enemy.AddComponent<CircleCollider2D>().radius = 80f;
 		KinematicBody(enemy);
 		T controller = enemy.AddComponent<T>();
-		SetSerialized(controller, "triggerDistance", triggerDistance);
-		SetSerialized(controller, "collider", enemy.GetComponent<CircleCollider2D>());
-		SetSerialized(controller, "sprites", new UISprite[] { body, head });
-		SetSerialized(controller, "inRangeSound", inRange);
+		Stage.Set(controller, "triggerDistance", triggerDistance);
+		Stage.Set(controller, "collider", enemy.GetComponent<CircleCollider2D>());
+		Stage.Set(controller, "sprites", new UISprite[] { body, head });
+		Stage.Set(controller, "inRangeSound", inRange);
 		return controller;
 	}
 
@@ -572,10 +572,10 @@ public static partial class Assets
 		AudioSource charge = Stage.Child(charger, "ChargeSound").AddComponent<AudioSource>();
 		charge.clip = Clip(prefix + "_charge", 2f).clip;
 		T controller = charger.GetComponent<T>();
-		SetSerialized(controller, "idleAnimation", Animation(charger.transform.Find("Body").GetComponent<UISprite>(), prefix + "_body_", 4, 12, true));
-		SetSerialized(controller, "percentScreenHeightForFullCharge", 0.5f);
-		SetSerialized(controller, "dustEffect", dust);
-		SetSerialized(controller, "chargeSound", charge);
+		Stage.Set(controller, "idleAnimation", Animation(charger.transform.Find("Body").GetComponent<UISprite>(), prefix + "_body_", 4, 12, true));
+		Stage.Set(controller, "percentScreenHeightForFullCharge", 0.5f);
+		Stage.Set(controller, "dustEffect", dust);
+		Stage.Set(controller, "chargeSound", charge);
 		return charger;
 	}
 
@@ -588,17 +588,17 @@ public static partial class Assets
 	{
 		T thrower = Enemy<T>(name, prefix, 1100f);
 		GameObject hand = Stage.Child(thrower.gameObject, "Hand", 60f, 60f);
-		SetSerialized(thrower, "minThrowDelay", 1f);
-		SetSerialized(thrower, "maxThrowDelay", 2f);
-		SetSerialized(thrower, "minThrowFps", 8f);
-		SetSerialized(thrower, "maxThrowFps", 16f);
-		SetSerialized(thrower, "minThrowSpeed", 500f);
-		SetSerialized(thrower, "maxThrowSpeed", 900f);
-		SetSerialized(thrower, "minShotLeadDistance", 100f);
-		SetSerialized(thrower, "maxShotLeadDistance", 300f);
-		SetSerialized(thrower, "projectileSpawnPosition", hand.transform);
-		SetSerialized(thrower, "projectilePrefab", projectile.GetComponent<ThrowerProjectile>());
-		SetSerialized(thrower, "throwAnimationFrame", 2);
+		Stage.Set(thrower, "minThrowDelay", 1f);
+		Stage.Set(thrower, "maxThrowDelay", 2f);
+		Stage.Set(thrower, "minThrowFps", 8f);
+		Stage.Set(thrower, "maxThrowFps", 16f);
+		Stage.Set(thrower, "minThrowSpeed", 500f);
+		Stage.Set(thrower, "maxThrowSpeed", 900f);
+		Stage.Set(thrower, "minShotLeadDistance", 100f);
+		Stage.Set(thrower, "maxShotLeadDistance", 300f);
+		Stage.Set(thrower, "projectileSpawnPosition", hand.transform);
+		Stage.Set(thrower, "projectilePrefab", projectile.GetComponent<ThrowerProjectile>());
+		Stage.Set(thrower, "throwAnimationFrame", 2);
 		return thrower.gameObject;
 	}
 
@@ -615,9 +615,9 @@ public static partial class Assets
 		ThrowerProjectile projectile = prefab.AddComponent<ThrowerProjectile>();
 		projectile.sprite = prefab.GetComponent<UISprite>();
 		projectile.collider = circle;
-		SetSerialized(projectile, "rotationSpeed", 360f);
-		SetSerialized(projectile, "screenFlashDuration", 0.3f);
-		SetSerialized(projectile, "screenFlashColor", new Color(1f, 0.9f, 0.6f, 0.6f));
+		Stage.Set(projectile, "rotationSpeed", 360f);
+		Stage.Set(projectile, "screenFlashDuration", 0.3f);
+		Stage.Set(projectile, "screenFlashColor", new Color(1f, 0.9f, 0.6f, 0.6f));
 		return prefab;
 	}
 
@@ -629,9 +629,9 @@ public static partial class Assets
 		CustomSpriteAnimationSequence sequence = enemy.AddComponent<CustomSpriteAnimationSequence>();
 		sequence.fps = fps;
 		sequence.looping = looping;
-		SetSerialized(sequence, "animationFrameNames", names);
-		SetSerialized(sequence, "frameCount", bodyFrames.Length);
-		SetSerialized(sequence, "animations", new CustomSpriteAnimationSequence.EnemyAnimationSequence[] { Frames(body, bodyFrames), Frames(arm, armFrames) });
+		Stage.Set(sequence, "animationFrameNames", names);
+		Stage.Set(sequence, "frameCount", bodyFrames.Length);
+		Stage.Set(sequence, "animations", new CustomSpriteAnimationSequence.EnemyAnimationSequence[] { Frames(body, bodyFrames), Frames(arm, armFrames) });
 		return sequence;
 	}
 
@@ -646,7 +646,7 @@ public static partial class Assets
 	private static GameObject SideObject(string name, params string[] spriteNames)
 	{
 		GameObject side = HazardPrefab(name, Enums.Atlases.Environment_Animation, spriteNames[0], 220, 300, 3);
-		SetSerialized(side.AddComponent<SideObjectController>(), "randomSprites", spriteNames);
+		Stage.Set(side.AddComponent<SideObjectController>(), "randomSprites", spriteNames);
 		return side;
 	}
 
@@ -655,20 +655,5 @@ public static partial class Assets
 		GameObject clutter = HazardPrefab(name, Enums.Atlases.Environment_Animation, spriteName, width, height, 1);
 		clutter.AddComponent<ClutterController>();
 		return clutter;
-	}
-
-	/// <summary>
-	/// Sets a serialized field declared on the object's class or one of its bases, as the inspector
-	/// does (Stage.Set finds only the fields the object's own class can see).
-	/// </summary>
-	private static void SetSerialized(object target, string field, object value)
-	{
-		Type type = target.GetType();
-		FieldInfo info = null;
-		for (; info == null; type = type.BaseType)
-		{
-			info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-		}
-		info.SetValue(target, value);
 	}
 }

@@ -89,10 +89,16 @@ public static class Stage
 	}
 
 	/// <summary>
-	/// Sets a private serialized field, as the inspector does.
+	/// Sets a serialized field declared on the object's class or one of its bases, private ones
+	/// too, as the inspector does.
 	/// </summary>
 	public static void Set(object target, string field, object value)
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		FieldInfo info = null;
+		for (System.Type type = target.GetType(); info == null; type = type.BaseType)
+		{
+			info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+		}
+		info.SetValue(target, value);
 	}
 }
