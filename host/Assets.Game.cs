@@ -214,6 +214,7 @@ public static partial class Assets
 		mPickupSounds = ScriptableObject.CreateInstance<PickupSoundSettings>();
 		mPickupSounds.ropeUpgradePickupSound = Clip("pickup_rope_upgrade");
 		mPowerupSettings.generalPowerups = new GameObject[] { RopeUpgradePickup() };
+		BuildPowerupAssets();
 	}
 
 	private static UIAtlas ReferenceAtlas(Enums.Atlases atlas)
@@ -311,7 +312,7 @@ public static partial class Assets
 	{
 		controller.springSettings = new SpringAttacher();
 		controller.hitEffect = mJunkHitEffect.GetComponent<ParticleBurstController>();
-		controller.hitEffectPoolValues.capacity = 10;
+		controller.hitEffectPoolValues.capacity = 40;
 		controller.hitEffectPoolValues.increment = 2;
 		controller.shadowSprite = shadow;
 	}
@@ -501,6 +502,8 @@ public static partial class Assets
 		segment.transitionSegment.field = Ground(strip, 160);
 		segment.tipBox = TipBox(go, segment);
 		Hazards(segment);
+		segment.bonusEntrancePrefabs = new GameObject[] { BonusEntrance() };
+		segment.bonusItemPrefabs = new GameObject[] { BonusCoin() };
 		return segment;
 	}
 

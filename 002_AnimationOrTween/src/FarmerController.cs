@@ -584,10 +584,11 @@ public class FarmerController : MonoBehaviour
 		mPreventKnockbacks = false;
 		if (mPopupRoutine != null)
 		{
-			StopCoroutine(mPopupRoutine);
+			GameManager.Instance.StopCoroutine(mPopupRoutine);
 			// Removes the boost only when the routine was running; PopUpOnScreen's own Remove then
 			// never executes.
 			speedMultipliersY.multipliers.Remove(verticalPopUpMultiplier);
+			mPopupRoutine = null;
 		}
 	}
 
@@ -764,7 +765,7 @@ public class FarmerController : MonoBehaviour
 	{
 		if (mBadItemSpeedupRoutine != null)
 		{
-			StopCoroutine(mBadItemSpeedupRoutine);
+			GameManager.Instance.StopCoroutine(mBadItemSpeedupRoutine);
 			mBadItemTimer = 0f;
 			// Removes one entry equal to the stored multiplier. An unchanged value finds the same
 			// entry that was added.

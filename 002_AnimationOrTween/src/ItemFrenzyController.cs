@@ -101,14 +101,15 @@ public class ItemFrenzyController : TimedPowerupController
 				mSpawnedJunk[i].PlayPopInAnimation(false, true);
 			}
 		}
+		mSpawnedJunk.Clear();
 		
 		mDiscoFloor.Deactivate(OnFloorTransitionOutComplete);
 		
 		SetSideObjectsVisible(scroller.CurrentSegment.sideObjectCollection.spawnedItems, true);
 		SetSideObjectsVisible(scroller.NextSegment.sideObjectCollection.spawnedItems, true);
 		
-		// Listener is registered on both activation and deactivation.
-		Messenger.AddListener("onLoadLevelStarted", OnLevelLoad);
+		// Added in OnActivate: only a running frenzy has routines that a level load must stop.
+		Messenger.RemoveListener("onLoadLevelStarted", OnLevelLoad);
 	}
 	
 	

@@ -41,6 +41,7 @@ public static class GameScene
 		PowerupSpawnManager powerups = Stage.Child(null, "PowerupSpawnManager").AddComponent<PowerupSpawnManager>();
 		Stage.Set(powerups, "scroller", scroller);
 		Stage.Set(powerups, "farmer", farmer);
+		Assets.Powerups(root, characters.gameObject, scroller, spawner, farmer, powerups);
 		Stage.Child(null, "MarimbaWatcher").AddComponent<MarimbaWatcher>().marimbaSound = Assets.Clip("marimba_loop", 4f, true);
 
 		// Scaled last: a child placed under a scaled parent would keep its world scale instead.

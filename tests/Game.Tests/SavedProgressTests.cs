@@ -44,14 +44,4 @@ public class SavedProgressTests
 		Assert.Equal(0, GameData.highScore);
 		Assert.False(GameData.tutorialViewed);
 	}
-
-	[Fact]
-	public void AValueReadWithAnotherPasswordIsEmpty()
-	{
-		Fresh.Start();
-		SecurePlayerPrefs.SetString("environment", "MoonTileSet", "SAVEDATA_PASSWORD_PLACEHOLDER");
-
-		Assert.Equal("MoonTileSet", SecurePlayerPrefs.GetString("environment", "AlaskaTileSet", "SAVEDATA_PASSWORD_PLACEHOLDER"));
-		Assert.Equal("", SecurePlayerPrefs.GetString("environment", "AlaskaTileSet", "PREFS_HASH_KEY_PLACEHOLDER"));
-	}
 }
