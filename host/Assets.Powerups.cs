@@ -58,10 +58,10 @@ public static partial class Assets
 		mPowerupSettings.generalPowerups = pickups.ToArray();
 
 		KnockbackPickupController knockback = Pickup<KnockbackPickupController>("KnockbackPickup", Enums.PickupType.KNOCKBACK);
-		Inspect(knockback, "lotionPrefab", LotionSplat());
+		Stage.Set(knockback, "lotionPrefab", LotionSplat());
 		mPowerupSettings.knockbackPowerup = knockback.gameObject;
 
-		Inspect(mGoat.GetComponent<Character>(), "hoverboardController", Hoverboard(mGoat));
+		Stage.Set(mGoat.GetComponent<Character>(), "hoverboardController", Hoverboard(mGoat));
 	}
 
 	/// <summary>
@@ -84,83 +84,83 @@ public static partial class Assets
 		UILabel counterLabel = Stage.Label(counter.gameObject, "CounterText", string.Empty, 100f, 0f);
 
 		BoostController boost = Timed<BoostController>(parent, "Boost", 8f);
-		Inspect(boost, "effectPrefab", ParticleEffect("BoostFlames", "Flames", "Smoke"));
-		Inspect(boost, "spawnOffset", new Vector3(0f, -90f, 0f));
-		Inspect(boost, "scroller", scroller);
-		Inspect(boost, "speedCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.1f, 1f), new Keyframe(0.85f, 1f), new Keyframe(1f, 0f)));
-		Inspect(boost, "vignettePulse", vignette);
-		Inspect(boost, "pulseColor", new Color(1f, 0.5f, 0f, 0.6f));
+		Stage.Set(boost, "effectPrefab", ParticleEffect("BoostFlames", "Flames", "Smoke"));
+		Stage.Set(boost, "spawnOffset", new Vector3(0f, -90f, 0f));
+		Stage.Set(boost, "scroller", scroller);
+		Stage.Set(boost, "speedCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.1f, 1f), new Keyframe(0.85f, 1f), new Keyframe(1f, 0f)));
+		Stage.Set(boost, "vignettePulse", vignette);
+		Stage.Set(boost, "pulseColor", new Color(1f, 0.5f, 0f, 0.6f));
 
 		ConvertController convert = Timed<ConvertController>(parent, "Convert", 8f);
-		Inspect(convert, "effectPrefab", ParticleEffect("ConvertSparks", "Sparks"));
-		Inspect(convert, "scroller", scroller);
-		Inspect(convert, "lightningEffect", Lightning());
-		Inspect(convert, "sideBoltPrefab", SideBolt());
-		Inspect(convert, "vignettePulse", vignette);
-		Inspect(convert, "screenFlashDuration", 0.3f);
-		Inspect(convert, "screenFlashColor", new Color(1f, 1f, 1f, 0.8f));
+		Stage.Set(convert, "effectPrefab", ParticleEffect("ConvertSparks", "Sparks"));
+		Stage.Set(convert, "scroller", scroller);
+		Stage.Set(convert, "lightningEffect", Lightning());
+		Stage.Set(convert, "sideBoltPrefab", SideBolt());
+		Stage.Set(convert, "vignettePulse", vignette);
+		Stage.Set(convert, "screenFlashDuration", 0.3f);
+		Stage.Set(convert, "screenFlashColor", new Color(1f, 1f, 1f, 0.8f));
 
 		FunnelController funnel = Timed<FunnelController>(parent, "Funnel", 8f);
-		Inspect(funnel, "worldRadius", 0.6f);
-		Inspect(funnel, "force", 600f);
-		Inspect(funnel, "funnelPrefab", Funnel());
-		Inspect(funnel, "funnelParent", characters);
+		Stage.Set(funnel, "worldRadius", 0.6f);
+		Stage.Set(funnel, "force", 600f);
+		Stage.Set(funnel, "funnelPrefab", Funnel());
+		Stage.Set(funnel, "funnelParent", characters);
 
 		GhostController ghost = Timed<GhostController>(parent, "Ghost", 8f);
-		Inspect(ghost, "scroller", scroller);
+		Stage.Set(ghost, "scroller", scroller);
 
 		HoverController hover = Timed<HoverController>(parent, "Hover", 8f);
 		hover.spawner = spawner;
 		hover.scroller = scroller;
 
 		ItemFrenzyController frenzy = Timed<ItemFrenzyController>(parent, "ItemFrenzy", 8f);
-		Inspect(frenzy, "scroller", scroller);
-		Inspect(frenzy, "farmer", farmer);
-		Inspect(frenzy, "spawnManager", spawnManager);
-		Inspect(frenzy, "discoFloorPrefab", DanceFloor());
-		Inspect(frenzy, "highlightPrefab", JunkSpotlight());
+		Stage.Set(frenzy, "scroller", scroller);
+		Stage.Set(frenzy, "farmer", farmer);
+		Stage.Set(frenzy, "spawnManager", spawnManager);
+		Stage.Set(frenzy, "discoFloorPrefab", DanceFloor());
+		Stage.Set(frenzy, "highlightPrefab", JunkSpotlight());
 
 		MultiplierController multiplier = Timed<MultiplierController>(parent, "Multiplier", 8f);
-		Inspect(multiplier, "effectPrefab", CandyAura());
-		Inspect(multiplier, "spawnOffset", new Vector3(0f, 40f, 0f));
-		Inspect(multiplier, "scroller", scroller);
-		Inspect(multiplier, "counterPanel", counter);
-		Inspect(multiplier, "counterLabel", counterLabel);
-		Inspect(multiplier, "counterSprite", counterIcon);
-		Inspect(multiplier, "counterSpriteName", "counter_candy");
-		Inspect(multiplier, "candyPrefab", Candy);
+		Stage.Set(multiplier, "effectPrefab", CandyAura());
+		Stage.Set(multiplier, "spawnOffset", new Vector3(0f, 40f, 0f));
+		Stage.Set(multiplier, "scroller", scroller);
+		Stage.Set(multiplier, "counterPanel", counter);
+		Stage.Set(multiplier, "counterLabel", counterLabel);
+		Stage.Set(multiplier, "counterSprite", counterIcon);
+		Stage.Set(multiplier, "counterSpriteName", "counter_candy");
+		Stage.Set(multiplier, "candyPrefab", Candy);
 
 		NetController net = Timed<NetController>(parent, "Net", 8f);
 		GameObject netMesh = Stage.Child(net.gameObject, "NetMesh");
-		Inspect(net, "meshFilter", netMesh.AddComponent<MeshFilter>());
-		Inspect(net, "meshRenderer", netMesh.AddComponent<MeshRenderer>());
-		Inspect(net, "secondRopeSettings", RopeSettings);
-		Inspect(net, "waterfallPrefab", NetSparkles());
-		Inspect(net, "renderQueue", 3005);
-		Inspect(net, "counterPanel", counter);
-		Inspect(net, "counterSprite", counterIcon);
-		Inspect(net, "counterSpriteName", "counter_net");
-		Inspect(net, "counterLabel", counterLabel);
-		Inspect(net, "effectSoundLoop", Clip("net_loop", 2f, true));
+		Stage.Set(net, "meshFilter", netMesh.AddComponent<MeshFilter>());
+		Stage.Set(net, "meshRenderer", netMesh.AddComponent<MeshRenderer>());
+		Stage.Set(net, "secondRopeSettings", RopeSettings);
+		Stage.Set(net, "waterfallPrefab", NetSparkles());
+		Stage.Set(net, "renderQueue", 3005);
+		Stage.Set(net, "counterPanel", counter);
+		Stage.Set(net, "counterSprite", counterIcon);
+		Stage.Set(net, "counterSpriteName", "counter_net");
+		Stage.Set(net, "counterLabel", counterLabel);
+		Stage.Set(net, "effectSoundLoop", Clip("net_loop", 2f, true));
 
 		RopeUpgradeController ropeUpgrade = Stage.Child(parent, "RopeUpgrade").AddComponent<RopeUpgradeController>();
-		Inspect(ropeUpgrade, "chainLinkSprites", new GameObject[] { ChainLink("ChainLinkA", "chain_link01"), ChainLink("ChainLinkB", "chain_link02") });
-		Inspect(ropeUpgrade, "animationParent", Stage.Child(characters, "ChainLinks"));
+		Stage.Set(ropeUpgrade, "chainLinkSprites", new GameObject[] { ChainLink("ChainLinkA", "chain_link01"), ChainLink("ChainLinkB", "chain_link02") });
+		Stage.Set(ropeUpgrade, "animationParent", Stage.Child(characters, "ChainLinks"));
 
 		SlowdownController slow = Timed<SlowdownController>(parent, "Slow", 8f);
-		Inspect(slow, "scrollSpeedMultiplier", 0.5f);
-		Inspect(slow, "scroller", scroller);
-		Inspect(slow, "speedCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.1f, 1f), new Keyframe(0.85f, 1f), new Keyframe(1f, 0f)));
-		Inspect(slow, "farmer", farmer);
-		Inspect(slow, "transitionSoundEffect", Clip("slow_transition"));
-		Inspect(slow, "slowMusic", new ExtendedAudioClip[] { Clip("slow_music01", 8f, true), Clip("slow_music02", 8f, true) });
-		Inspect(slow, "layerCount", 4);
-		Inspect(slow, "spawnDelay", 0.08f);
-		Inspect(slow, "minimumAlpha", 0.1f);
-		Inspect(slow, "maximumAlpha", 0.5f);
+		Stage.Set(slow, "scrollSpeedMultiplier", 0.5f);
+		Stage.Set(slow, "scroller", scroller);
+		Stage.Set(slow, "speedCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.1f, 1f), new Keyframe(0.85f, 1f), new Keyframe(1f, 0f)));
+		Stage.Set(slow, "farmer", farmer);
+		Stage.Set(slow, "transitionSoundEffect", Clip("slow_transition"));
+		Stage.Set(slow, "slowMusic", new ExtendedAudioClip[] { Clip("slow_music01", 8f, true), Clip("slow_music02", 8f, true) });
+		Stage.Set(slow, "layerCount", 4);
+		Stage.Set(slow, "spawnDelay", 0.08f);
+		Stage.Set(slow, "minimumAlpha", 0.1f);
+		Stage.Set(slow, "maximumAlpha", 0.5f);
 
 		SpawnItemsController spawnItems = Timed<SpawnItemsController>(parent, "SpawnItems", 8f);
-		Inspect(spawnItems, "scroller", scroller);
+		Stage.Set(spawnItems, "scroller", scroller);
 
 		VacuumController vacuum = Timed<VacuumController>(parent, "Vacuum", 8f);
 		vacuum.radius = 500;
@@ -178,8 +178,8 @@ public static partial class Assets
 	private static void PowerupAudio()
 	{
 		AudioLoader audio = Stage.Child(null, "PowerupAudio").AddComponent<AudioLoader>();
-		Inspect(audio, "music", Clips("nggs_discoloop1v1", "nggs_discoloop2v1"));
-		Inspect(audio, "soundEffects", new ExtendedAudioClip[]
+		Stage.Set(audio, "music", Clips("nggs_discoloop1v1", "nggs_discoloop2v1"));
+		Stage.Set(audio, "soundEffects", new ExtendedAudioClip[]
 		{
 			Clip("nggs_poerup_end_warningv1", 1f, true),
 			Clip("nggs_pepper_rocketblastsoffv1", 1f),
@@ -227,25 +227,25 @@ public static partial class Assets
 		grow.onFinished.Add(new EventDelegate(transition, "OnTransitionInComplete"));
 		growBack.onFinished.Add(new EventDelegate(transition, "OnTransitionInComplete"));
 		fade.onFinished.Add(new EventDelegate(transition, "OnTransitionOutComplete"));
-		Inspect(transition, "scroller", scroller);
-		Inspect(transition, "transitionPanel", panel);
-		Inspect(transition, "transitionInTween", grow);
-		Inspect(transition, "transitionInTween2", growBack);
-		Inspect(transition, "transitionOutTween", fade);
-		Inspect(transition, "enterColour", new Color(1f, 0.85f, 0.3f, 1f));
-		Inspect(transition, "exitColour", Color.white);
-		Inspect(transition, "transitionSprite", disc);
-		Inspect(transition, "powerupManager", spawnManager);
-		Inspect(transition, "comboBreaker", scroller.comboBreaker.GetComponent<Collider2D>());
-		Inspect(transition, "enterSound", Clip("bonus_enter", 1f));
-		Inspect(transition, "exitSound", Clip("bonus_exit", 1f));
-		Inspect(transition, "bgMusic", Clip("bonus_music", 20f, true));
-		Inspect(transition, "scoreLabelContainer", root.transform.Find("Score").gameObject);
-		Inspect(transition, "coinsBankGameObject", counter.gameObject);
-		Inspect(transition, "coinsBankLabel", counterLabel.gameObject.AddComponent<CoinsBankLabel>());
-		Inspect(transition, "coinParticleBurst", burst);
-		Inspect(transition, "coinCounterSprite", counterIcon);
-		Inspect(transition, "coinCounterSpriteName", CoinCounterSprite);
+		Stage.Set(transition, "scroller", scroller);
+		Stage.Set(transition, "transitionPanel", panel);
+		Stage.Set(transition, "transitionInTween", grow);
+		Stage.Set(transition, "transitionInTween2", growBack);
+		Stage.Set(transition, "transitionOutTween", fade);
+		Stage.Set(transition, "enterColour", new Color(1f, 0.85f, 0.3f, 1f));
+		Stage.Set(transition, "exitColour", Color.white);
+		Stage.Set(transition, "transitionSprite", disc);
+		Stage.Set(transition, "powerupManager", spawnManager);
+		Stage.Set(transition, "comboBreaker", scroller.comboBreaker.GetComponent<Collider2D>());
+		Stage.Set(transition, "enterSound", Clip("bonus_enter", 1f));
+		Stage.Set(transition, "exitSound", Clip("bonus_exit", 1f));
+		Stage.Set(transition, "bgMusic", Clip("bonus_music", 20f, true));
+		Stage.Set(transition, "scoreLabelContainer", root.transform.Find("Score").gameObject);
+		Stage.Set(transition, "coinsBankGameObject", counter.gameObject);
+		Stage.Set(transition, "coinsBankLabel", counterLabel.gameObject.AddComponent<CoinsBankLabel>());
+		Stage.Set(transition, "coinParticleBurst", burst);
+		Stage.Set(transition, "coinCounterSprite", counterIcon);
+		Stage.Set(transition, "coinCounterSpriteName", CoinCounterSprite);
 	}
 
 	/// <summary>
@@ -296,7 +296,7 @@ public static partial class Assets
 		burst.loop = false;
 		burst.ignoreTimeScale = false;
 		burst.enabled = false;
-		Inspect(bag, "burstAnimation", burst);
+		Stage.Set(bag, "burstAnimation", burst);
 		return bag.gameObject;
 	}
 
@@ -322,8 +322,8 @@ public static partial class Assets
 			pop.duration = 0.2f;
 			pop.enabled = false;
 			LotionEffectController lotion = splat.AddComponent<LotionEffectController>();
-			Inspect(lotion, "tweens", new UITweener[] { pop });
-			Inspect(lotion, "collider", box);
+			Stage.Set(lotion, "tweens", new UITweener[] { pop });
+			Stage.Set(lotion, "collider", box);
 			return splat;
 		});
 	}
@@ -340,9 +340,9 @@ public static partial class Assets
 		ParticleSystem glow = Stage.Child(hover, "Glow").AddComponent<ParticleSystem>();
 		ParticleSystem dust = Stage.Child(hover, "Dust", 0f, -20f).AddComponent<ParticleSystem>();
 		HoverEffectController controller = hover.AddComponent<HoverEffectController>();
-		Inspect(controller, "hoverboardSprite", board);
-		Inspect(controller, "hoverParticles", glow);
-		Inspect(controller, "backgroundParticles", dust);
+		Stage.Set(controller, "hoverboardSprite", board);
+		Stage.Set(controller, "hoverParticles", glow);
+		Stage.Set(controller, "backgroundParticles", dust);
 		return controller;
 	}
 
@@ -355,7 +355,7 @@ public static partial class Assets
 		{
 			GameObject effect = Prefab(name);
 			ParticleSystem[] emitters = Array.ConvertAll(systems, system => Stage.Child(effect, system).AddComponent<ParticleSystem>());
-			Inspect(effect.AddComponent<GenericParticleEffectController>(), "effectSystems", emitters);
+			Stage.Set(effect.AddComponent<GenericParticleEffectController>(), "effectSystems", emitters);
 			return effect;
 		}).GetComponent<GenericParticleEffectController>();
 	}
@@ -382,7 +382,7 @@ public static partial class Assets
 			fade.enabled = false;
 			PlayTweenEffectController effect = bolt.AddComponent<PlayTweenEffectController>();
 			effect.sprite = sprite;
-			Inspect(effect, "tweens", new UITweener[] { fade });
+			Stage.Set(effect, "tweens", new UITweener[] { fade });
 			return bolt;
 		}).GetComponent<PlayTweenEffectController>();
 	}
@@ -432,10 +432,10 @@ public static partial class Assets
 			sprite.height = 200;
 			sprite.depth = 8;
 			FunnelAnimator animator = funnel.AddComponent<FunnelAnimator>();
-			Inspect(animator, "defaultSprite", "funnel");
-			Inspect(animator, "expandedSprite", "funnel_expanded");
-			Inspect(animator, "animationDelay", 0.15f);
-			Inspect(animator, "glowAnimation", turn);
+			Stage.Set(animator, "defaultSprite", "funnel");
+			Stage.Set(animator, "expandedSprite", "funnel_expanded");
+			Stage.Set(animator, "animationDelay", 0.15f);
+			Stage.Set(animator, "glowAnimation", turn);
 			return funnel;
 		});
 	}
@@ -461,13 +461,13 @@ public static partial class Assets
 			ParticleSystem dust = Stage.Child(aura, "SugarDust").AddComponent<ParticleSystem>();
 
 			GenericTweenEffectController glow = halo.gameObject.AddComponent<GenericTweenEffectController>();
-			Inspect(glow, "sprites", new UISprite[] { halo });
-			Inspect(glow, "tweens", new UITweener[] { pulse });
+			Stage.Set(glow, "sprites", new UISprite[] { halo });
+			Stage.Set(glow, "tweens", new UITweener[] { pulse });
 			GenericParticleEffectController sugar = dust.gameObject.AddComponent<GenericParticleEffectController>();
-			Inspect(sugar, "effectSystems", new ParticleSystem[] { dust });
+			Stage.Set(sugar, "effectSystems", new ParticleSystem[] { dust });
 			GenericCombinedEffectController combined = aura.AddComponent<GenericCombinedEffectController>();
-			Inspect(combined, "tweenControllers", new GenericTweenEffectController[] { glow });
-			Inspect(combined, "particleControllers", new GenericParticleEffectController[] { sugar });
+			Stage.Set(combined, "tweenControllers", new GenericTweenEffectController[] { glow });
+			Stage.Set(combined, "particleControllers", new GenericParticleEffectController[] { sugar });
 			return aura;
 		}).GetComponent<GenericCombinedEffectController>();
 	}
@@ -491,25 +491,25 @@ public static partial class Assets
 		sparks.minimumLifetime = 0.4f;
 		sparks.maximumLifetime = 0.8f;
 		sparks.forcePixelPerfect = false;
-		Inspect(sparks, "emissionRate", 8f);
-		Inspect(sparks, "maxParticles", 6);
+		Stage.Set(sparks, "emissionRate", 8f);
+		Stage.Set(sparks, "maxParticles", 6);
 		foreach (string module in new[] { "emitterComponent", "velocityComponent", "gravityComponent", "rotationComponent", "colorComponent", "alphaComponent", "sizeComponent" })
 		{
 			object component = Activator.CreateInstance(sparks.GetType().GetField(module, BindingFlags.Instance | BindingFlags.NonPublic).FieldType, true);
-			Inspect(sparks, module, component);
+			Stage.Set(sparks, module, component);
 		}
-		object rise = Field(sparks, "velocityComponent");
-		Inspect(rise, "enabled", true);
-		Inspect(rise, "minimumVelocity", new Vector2(-20f, 60f));
-		Inspect(rise, "maximumVelocity", new Vector2(20f, 120f));
-		Inspect(Field(sparks, "emitterComponent"), "enabled", true);
-		Inspect(Field(sparks, "alphaComponent"), "enabled", true);
-		Inspect(Field(sparks, "alphaComponent"), "alphaOverLifetime", AnimationCurve.Linear(0f, 1f, 1f, 0f));
-		object size = Field(sparks, "sizeComponent");
-		Inspect(size, "enabled", true);
-		Inspect(size, "minimumSize", new Vector2(16f, 16f));
-		Inspect(size, "maximumSize", new Vector2(32f, 32f));
-		Inspect(size, "interpolate", true);
+		object rise = Stage.Get(sparks, "velocityComponent");
+		Stage.Set(rise, "enabled", true);
+		Stage.Set(rise, "minimumVelocity", new Vector2(-20f, 60f));
+		Stage.Set(rise, "maximumVelocity", new Vector2(20f, 120f));
+		Stage.Set(Stage.Get(sparks, "emitterComponent"), "enabled", true);
+		Stage.Set(Stage.Get(sparks, "alphaComponent"), "enabled", true);
+		Stage.Set(Stage.Get(sparks, "alphaComponent"), "alphaOverLifetime", AnimationCurve.Linear(0f, 1f, 1f, 0f));
+		object size = Stage.Get(sparks, "sizeComponent");
+		Stage.Set(size, "enabled", true);
+		Stage.Set(size, "minimumSize", new Vector2(16f, 16f));
+		Stage.Set(size, "maximumSize", new Vector2(32f, 32f));
+		Stage.Set(size, "interpolate", true);
 	}
 
 	/// <summary>
@@ -569,14 +569,14 @@ public static partial class Assets
 			dust.startSpeed = 0.3f;
 			dust.startLifetime = 0.6f;
 			GenericParticleEffectController particles = dust.gameObject.AddComponent<GenericParticleEffectController>();
-			Inspect(particles, "effectSystems", new ParticleSystem[] { dust });
+			Stage.Set(particles, "effectSystems", new ParticleSystem[] { dust });
 			ParticleAttractor attractor = dust.gameObject.AddComponent<ParticleAttractor>();
-			Inspect(attractor, "particleSystem", dust);
-			Inspect(attractor, "attractor", effect.transform);
-			Inspect(attractor, "acceleration", 5f);
+			Stage.Set(attractor, "particleSystem", dust);
+			Stage.Set(attractor, "attractor", effect.transform);
+			Stage.Set(attractor, "acceleration", 5f);
 			VacuumEffectController controller = effect.AddComponent<VacuumEffectController>();
-			Inspect(controller, "particleController", particles);
-			Inspect(controller, "particleAttractor", attractor);
+			Stage.Set(controller, "particleController", particles);
+			Stage.Set(controller, "particleAttractor", attractor);
 			return effect;
 		}).GetComponent<VacuumEffectController>();
 	}
@@ -599,19 +599,19 @@ public static partial class Assets
 			fade.enabled = false;
 			DiscoFloor disco = floor.AddComponent<DiscoFloor>();
 			fade.onFinished.Add(new EventDelegate(disco, "OnBackgroundColorFadeComplete"));
-			Inspect(disco, "gridWidth", 9);
-			Inspect(disco, "gridHeight", 16);
-			Inspect(disco, "tileAtlas", Enums.Atlases.Ingame1);
-			Inspect(disco, "tileSpriteName", "disco_tile_lit");
-			Inspect(disco, "defaultTileSpriteName", "disco_tile");
-			Inspect(disco, "tileWidth", 121);
-			Inspect(disco, "tileHeight", 121);
-			Inspect(disco, "backgroundSprite", background);
-			Inspect(disco, "backgroundColorTween", fade);
-			Inspect(disco, "spotlightPrefab", DiscoSpotlight());
-			Inspect(disco, "numSpotlights", 4);
+			Stage.Set(disco, "gridWidth", 9);
+			Stage.Set(disco, "gridHeight", 16);
+			Stage.Set(disco, "tileAtlas", Enums.Atlases.Ingame1);
+			Stage.Set(disco, "tileSpriteName", "disco_tile_lit");
+			Stage.Set(disco, "defaultTileSpriteName", "disco_tile");
+			Stage.Set(disco, "tileWidth", 121);
+			Stage.Set(disco, "tileHeight", 121);
+			Stage.Set(disco, "backgroundSprite", background);
+			Stage.Set(disco, "backgroundColorTween", fade);
+			Stage.Set(disco, "spotlightPrefab", DiscoSpotlight());
+			Stage.Set(disco, "numSpotlights", 4);
 			disco.defaultColor = new Color(0.2f, 0.2f, 0.25f, 1f);
-			Inspect(disco, "colors", new Color[] { Color.red, new Color(0f, 1f, 0f, 1f), new Color(0f, 0.4f, 1f, 1f), new Color(1f, 0.9f, 0f, 1f), new Color(1f, 0f, 1f, 1f), new Color(0f, 1f, 1f, 1f) });
+			Stage.Set(disco, "colors", new Color[] { Color.red, new Color(0f, 1f, 0f, 1f), new Color(0f, 0.4f, 1f, 1f), new Color(1f, 0.9f, 0f, 1f), new Color(1f, 0f, 1f, 1f), new Color(0f, 1f, 1f, 1f) });
 			return floor;
 		});
 	}
@@ -661,8 +661,8 @@ public static partial class Assets
 			grow.ignoreTimeScale = false;
 			grow.enabled = false;
 			JunkHighlightController highlight = light.AddComponent<JunkHighlightController>();
-			Inspect(highlight, "spotlight", sprite);
-			Inspect(highlight, "tweenScale", grow);
+			Stage.Set(highlight, "spotlight", sprite);
+			Stage.Set(highlight, "tweenScale", grow);
 			return light;
 		}).GetComponent<JunkHighlightController>();
 	}
@@ -750,31 +750,5 @@ public static partial class Assets
 			mPowerupPrefabs[name] = prefab;
 		}
 		return prefab;
-	}
-
-	/// <summary>
-	/// Sets a serialized field as the inspector does, private ones of base classes included.
-	/// </summary>
-	private static void Inspect(object target, string name, object value)
-	{
-		FieldOf(target, name).SetValue(target, value);
-	}
-
-	private static object Field(object target, string name)
-	{
-		return FieldOf(target, name).GetValue(target);
-	}
-
-	private static FieldInfo FieldOf(object target, string name)
-	{
-		for (Type type = target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (field != null)
-			{
-				return field;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
 	}
 }

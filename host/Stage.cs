@@ -94,11 +94,24 @@ public static class Stage
 	/// </summary>
 	public static void Set(object target, string field, object value)
 	{
+		FieldOf(target, field).SetValue(target, value);
+	}
+
+	/// <summary>
+	/// Reads a serialized field as <see cref="Set"/> finds it.
+	/// </summary>
+	public static object Get(object target, string field)
+	{
+		return FieldOf(target, field).GetValue(target);
+	}
+
+	private static FieldInfo FieldOf(object target, string field)
+	{
 		FieldInfo info = null;
 		for (System.Type type = target.GetType(); info == null; type = type.BaseType)
 		{
 			info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
 		}
-		info.SetValue(target, value);
+		return info;
 	}
 }
