@@ -223,6 +223,20 @@ public static partial class Assets
 	}
 
 	/// <summary>
+	/// A sprite of an atlas on the object itself (a prefab's root).
+	/// </summary>
+	private static UISprite OwnSprite(GameObject go, UIAtlas atlas, string spriteName, int width, int height, int depth)
+	{
+		UISprite sprite = go.AddComponent<UISprite>();
+		sprite.atlas = atlas;
+		sprite.spriteName = spriteName;
+		sprite.width = width;
+		sprite.height = height;
+		sprite.depth = depth;
+		return sprite;
+	}
+
+	/// <summary>
 	/// A sprite of an atlas under parent.
 	/// </summary>
 	private static UISprite AtlasSprite(GameObject parent, string name, UIAtlas atlas, string spriteName, float x, float y, int width, int height, int depth = 0)
@@ -278,12 +292,7 @@ public static partial class Assets
 	private static UISprite JunkParts(GameObject junk, string spriteName)
 	{
 		UIAtlas atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-		UISprite sprite = junk.AddComponent<UISprite>();
-		sprite.atlas = atlas;
-		sprite.spriteName = spriteName;
-		sprite.width = 90;
-		sprite.height = 90;
-		sprite.depth = 5;
+		OwnSprite(junk, atlas, spriteName, 90, 90, 5);
 		UISprite shadow = AtlasSprite(junk, "Shadow", atlas, "junk_shadow", 0f, -40f, 80, 24, 4);
 		junk.AddComponent<CircleCollider2D>().radius = 40f;
 
@@ -323,12 +332,7 @@ public static partial class Assets
 	private static GameObject RopeUpgradePickup()
 	{
 		GameObject pickup = Prefab("RopeUpgradePickup");
-		UISprite sprite = pickup.AddComponent<UISprite>();
-		sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-		sprite.spriteName = "pickup_rope_upgrade";
-		sprite.width = 100;
-		sprite.height = 100;
-		sprite.depth = 6;
+		OwnSprite(pickup, ReferenceAtlas(Enums.Atlases.Ingame1), "pickup_rope_upgrade", 100, 100, 6);
 		pickup.AddComponent<CircleCollider2D>().radius = 45f;
 		pickup.AddComponent<PickupType>().type = Enums.PickupType.ROPE_UPGRADE;
 		RopeUpgradePickupController controller = pickup.AddComponent<RopeUpgradePickupController>();
@@ -344,12 +348,7 @@ public static partial class Assets
 	private static GameObject Fence()
 	{
 		GameObject fence = Prefab("Fence");
-		UISprite sprite = fence.AddComponent<UISprite>();
-		sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-		sprite.spriteName = "fence";
-		sprite.width = 1080;
-		sprite.height = 80;
-		sprite.depth = 3;
+		UISprite sprite = OwnSprite(fence, ReferenceAtlas(Enums.Atlases.Ingame1), "fence", 1080, 80, 3);
 		BoxCollider2D collider = fence.AddComponent<BoxCollider2D>();
 		collider.size = new Vector2(1080f, 60f);
 		ParticleSystem smoke = Stage.Child(fence, "Smoke").AddComponent<ParticleSystem>();

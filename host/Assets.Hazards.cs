@@ -497,12 +497,7 @@ public static partial class Assets
 	{
 		EnsureBuilt();
 		GameObject prefab = Prefab(name);
-		UISprite sprite = prefab.AddComponent<UISprite>();
-		sprite.atlas = ReferenceAtlas(atlas);
-		sprite.spriteName = spriteName;
-		sprite.width = width;
-		sprite.height = height;
-		sprite.depth = depth;
+		OwnSprite(prefab, ReferenceAtlas(atlas), spriteName, width, height, depth);
 		return prefab;
 	}
 

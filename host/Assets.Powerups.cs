@@ -268,12 +268,7 @@ public static partial class Assets
 	private static T Pickup<T>(string name, Enums.PickupType type) where T : PickupController
 	{
 		GameObject pickup = Prefab(name);
-		UISprite sprite = pickup.AddComponent<UISprite>();
-		sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-		sprite.spriteName = "pickup_" + type.ToString().ToLowerInvariant();
-		sprite.width = 100;
-		sprite.height = 100;
-		sprite.depth = 6;
+		OwnSprite(pickup, ReferenceAtlas(Enums.Atlases.Ingame1), "pickup_" + type.ToString().ToLowerInvariant(), 100, 100, 6);
 		pickup.AddComponent<CircleCollider2D>().radius = 45f;
 		pickup.AddComponent<PickupType>().type = type;
 		T controller = pickup.AddComponent<T>();
@@ -309,12 +304,7 @@ public static partial class Assets
 		return Cached("LotionSplat", () =>
 		{
 			GameObject splat = Prefab("LotionSplat");
-			UISprite sprite = splat.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = "lotion_splat";
-			sprite.width = 400;
-			sprite.height = 300;
-			sprite.depth = 4;
+			OwnSprite(splat, ReferenceAtlas(Enums.Atlases.Ingame1), "lotion_splat", 400, 300, 4);
 			BoxCollider2D box = splat.AddComponent<BoxCollider2D>();
 			box.size = new Vector2(400f, 300f);
 			TweenScale pop = splat.AddComponent<TweenScale>();
@@ -368,11 +358,7 @@ public static partial class Assets
 		return Cached("Lightning", () =>
 		{
 			GameObject bolt = Prefab("Lightning");
-			UISprite sprite = bolt.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = "fx_lightning";
-			sprite.width = 120;
-			sprite.height = 400;
+			UISprite sprite = OwnSprite(bolt, ReferenceAtlas(Enums.Atlases.Ingame1), "fx_lightning", 120, 400, 0);
 			sprite.pivot = UIWidget.Pivot.Bottom;
 			TweenAlpha fade = bolt.AddComponent<TweenAlpha>();
 			fade.from = 1f;
@@ -395,11 +381,7 @@ public static partial class Assets
 		return Cached("SideBolt", () =>
 		{
 			GameObject bolt = Prefab("SideBolt");
-			UISprite sprite = bolt.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = "fx_side_bolt";
-			sprite.width = 160;
-			sprite.height = 1920;
+			OwnSprite(bolt, ReferenceAtlas(Enums.Atlases.Ingame1), "fx_side_bolt", 160, 1920, 0);
 			TweenAlpha flash = bolt.AddComponent<TweenAlpha>();
 			flash.from = 0f;
 			flash.to = 1f;
@@ -425,12 +407,7 @@ public static partial class Assets
 			turn.namePrefix = "funnel_glow";
 			turn.frameCount = 4;
 			turn.framesPerSecond = 12;
-			UISprite sprite = funnel.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = "funnel";
-			sprite.width = 200;
-			sprite.height = 200;
-			sprite.depth = 8;
+			OwnSprite(funnel, ReferenceAtlas(Enums.Atlases.Ingame1), "funnel", 200, 200, 8);
 			FunnelAnimator animator = funnel.AddComponent<FunnelAnimator>();
 			Stage.Set(animator, "defaultSprite", "funnel");
 			Stage.Set(animator, "expandedSprite", "funnel_expanded");
@@ -539,12 +516,7 @@ public static partial class Assets
 		return Cached(name, () =>
 		{
 			GameObject link = Prefab(name);
-			UISprite sprite = link.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = spriteName;
-			sprite.width = 40;
-			sprite.height = 60;
-			sprite.depth = 40;
+			OwnSprite(link, ReferenceAtlas(Enums.Atlases.Ingame1), spriteName, 40, 60, 40);
 			TweenRotation spin = link.AddComponent<TweenRotation>();
 			spin.to = new Vector3(0f, 0f, 720f);
 			spin.duration = 0.6f;
@@ -624,12 +596,7 @@ public static partial class Assets
 		return Cached("DiscoSpotlight", () =>
 		{
 			GameObject light = Prefab("DiscoSpotlight");
-			UISprite sprite = light.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = "disco_spotlight";
-			sprite.width = 500;
-			sprite.height = 500;
-			sprite.depth = 3;
+			UISprite sprite = OwnSprite(light, ReferenceAtlas(Enums.Atlases.Ingame1), "disco_spotlight", 500, 500, 3);
 			sprite.alpha = 0.4f;
 			TweenCirclePosition sweep = light.AddComponent<TweenCirclePosition>();
 			sweep.duration = 4f;
@@ -648,12 +615,7 @@ public static partial class Assets
 		return Cached("JunkSpotlight", () =>
 		{
 			GameObject light = Prefab("JunkSpotlight");
-			UISprite sprite = light.AddComponent<UISprite>();
-			sprite.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
-			sprite.spriteName = "junk_spotlight";
-			sprite.width = 160;
-			sprite.height = 160;
-			sprite.depth = 4;
+			UISprite sprite = OwnSprite(light, ReferenceAtlas(Enums.Atlases.Ingame1), "junk_spotlight", 160, 160, 4);
 			sprite.alpha = 0.8f;
 			TweenScale grow = light.AddComponent<TweenScale>();
 			grow.from = Vector3.zero;
@@ -684,12 +646,7 @@ public static partial class Assets
 			pulse.style = UITweener.Style.PingPong;
 			pulse.enabled = false;
 			GameObject entry = Stage.Child(entrance, "EntryPoint");
-			UISprite hole = entrance.AddComponent<UISprite>();
-			hole.atlas = atlas;
-			hole.spriteName = "bonus_entrance";
-			hole.width = 260;
-			hole.height = 180;
-			hole.depth = 5;
+			OwnSprite(entrance, atlas, "bonus_entrance", 260, 180, 5);
 			entrance.AddComponent<CircleCollider2D>().radius = 90f;
 			BonusAreaPickup pickup = entrance.AddComponent<BonusAreaPickup>();
 			pickup.springSettings = new SpringAttacher();
@@ -710,12 +667,7 @@ public static partial class Assets
 			UIAtlas atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
 			GameObject coin = Prefab("BonusCoin");
 			UISprite shadow = AtlasSprite(coin, "Shadow", atlas, "junk_shadow", 0f, -40f, 70, 20, 4);
-			UISprite sprite = coin.AddComponent<UISprite>();
-			sprite.atlas = atlas;
-			sprite.spriteName = "coin";
-			sprite.width = 80;
-			sprite.height = 80;
-			sprite.depth = 5;
+			OwnSprite(coin, atlas, "coin", 80, 80, 5);
 			coin.AddComponent<CircleCollider2D>().radius = 40f;
 
 			// The first tween's end counts the coin.
