@@ -93,7 +93,6 @@ namespace UnityEngine
 		/// <summary>Writes every key to the file.</summary>
 		public static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
 		}
 
