@@ -97,7 +97,7 @@ public class GameHost
 				Console.Write(Show());
 				break;
 			case "quit":
-				// The player quits as Unity's does: OnApplicationQuit, and the preferences written.
+				// The player quits as Unity's does: OnApplicationQuit, every object destroyed, and the preferences written.
 				Application.Quit();
 				break;
 			default:
@@ -156,7 +156,8 @@ public class GameHost
 
 	/// <summary>
 	/// Touches and releases the pointer over the middle of an active object's click area, found by
-	/// name or path. As for a player, whatever lies on top there takes the click.
+	/// name or path. As for a player, whatever lies on top there takes the click. While the pointer
+	/// is held (a touch with no release) it presses nothing.
 	/// </summary>
 	public bool Click(string nameOrPath)
 	{
@@ -164,6 +165,11 @@ public class GameHost
 		if (target == null)
 		{
 			Console.WriteLine("click: no active object " + nameOrPath);
+			return false;
+		}
+		if (Input.GetMouseButton(0))
+		{
+			Console.WriteLine("click: the pointer is still held; release it first");
 			return false;
 		}
 		Touch(ScreenPointOf(target));

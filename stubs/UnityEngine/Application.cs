@@ -80,12 +80,11 @@ namespace UnityEngine
 			get { return sLoadedLevel; }
 		}
 
-		/// <summary>Sends OnApplicationQuit to every behaviour, saves PlayerPrefs and sets quitRequested.</summary>
+		/// <summary>Sets quitRequested and ends the player (Engine.Quit), at the end of the frame if one is running.</summary>
 		public static void Quit()
 		{
 			quitRequested = true;
-			Engine.MessageAll("OnApplicationQuit");
-			PlayerPrefs.Save();
+			Engine.Quit();
 		}
 
 		/// <summary>The language of a culture's English name ("Chinese (Simplified)" is ChineseSimplified), else Unknown.</summary>

@@ -30,6 +30,8 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> sMethods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		static List<Component> sPending = new List<Component>();
 		static int sDefer;
+		static bool sInStep;
+		static bool sQuit;
 
 		/// <summary>Physics: runs once per fixed step, after FixedUpdate.</summary>
 		static partial void OnFixedStep(float step);
@@ -43,10 +45,12 @@ namespace UnityEngine
 		/// <summary>
 		/// Runs one frame: time; pending scene loads; fixed steps (FixedUpdate, physics,
 		/// WaitForFixedUpdate); Start; Update; coroutines; Invoke timers; LateUpdate; audio and
-		/// particles; WaitForEndOfFrame; deferred Destroy; key presses cleared.
+		/// particles; WaitForEndOfFrame; deferred Destroy; key presses cleared; a quit asked for
+		/// during the frame.
 		/// </summary>
 		public static void Step()
 		{
+			sInStep = true;
 			Time.Advance(frameTime);
 			KeyValuePair<int, AsyncOperation>[] loads = sLoads.ToArray();
 			sLoads.Clear();
@@ -90,6 +94,25 @@ namespace UnityEngine
 				DestroyNow(t.target);
 			}
 			Input.EndFrame();
+			sInStep = false;
+			if (Application.quitRequested) Quit();
+		}
+
+		/// <summary>
+		/// Ends the player as Unity's quit does, once: OnApplicationQuit to every behaviour, every
+		/// scene and DontDestroyOnLoad object destroyed (OnDisable, OnDestroy), then PlayerPrefs
+		/// written. Asked for during a frame, it waits for the frame's end.
+		/// </summary>
+		internal static void Quit()
+		{
+			if (sInStep || sQuit) return;
+			sQuit = true;
+			MessageAll("OnApplicationQuit");
+			// Objects made by OnDestroy handlers (a singleton asked for) go in the next round.
+			for (List<GameObject> left; (left = new List<GameObject>(SceneObjects())).Count > 0; )
+				foreach (GameObject go in left)
+					if (go.transform.parent == null) DestroyNow(go);
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>Steps until that many seconds of unscaled time have passed.</summary>
@@ -101,18 +124,22 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Destroys every object (scene, DontDestroyOnLoad, prefabs) and clears pending loads,
-		/// coroutines, timers, input, time, registered assets and the PlayerPrefs held in memory.
-		/// Registered levels stay.
+		/// Drops every object (scene, DontDestroyOnLoad, prefabs) with no message, as a new start of
+		/// the player finds none, and clears pending loads, coroutines, timers, input, time,
+		/// registered assets and the PlayerPrefs held in memory. Registered levels stay.
 		/// </summary>
 		public static void Reset()
 		{
-			// Objects made by OnDestroy handlers (a singleton asked for) go in the next round.
-			while (sObjects.Count > 0)
-				foreach (GameObject go in sObjects.ToArray())
-					if (go.transform.parent == null) DestroyNow(go);
+			foreach (Component c in sComponents)
+				c.mDestroyed = true;
+			foreach (GameObject go in sObjects)
+				go.mDestroyed = true;
+			sComponents.Clear();
+			sObjects.Clear();
 			sPending.Clear();
 			sDefer = 0;
+			sInStep = false;
+			sQuit = false;
 			sLoads.Clear();
 			sInvokes.Clear();
 			sDestroys.Clear();

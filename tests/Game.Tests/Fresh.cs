@@ -23,8 +23,6 @@ public static class Fresh
 	/// </summary>
 	public static string Start()
 	{
-		// The last test's objects save as they are destroyed, into the last test's folder.
-		Engine.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Restart();
 		return Application.persistentDataPath;

@@ -52,6 +52,29 @@ public class ResultsTests : IDisposable
 	}
 
 	[Fact]
+	public void AFirstRoundQuitOnTheResultsScreenBeforeTheTallyEndsIsKeptAfterARestart()
+	{
+		GameHost host = Fresh.Boot("game");
+		host.Touch(GameHost.ScreenPointOf(Play.Goat1.gameObject));
+		Play.WaitUntil(host, () => Application.loadedLevelName == "gameover", 120f);
+		FinalScoreDisplay display = UnityEngine.Object.FindObjectOfType<FinalScoreDisplay>();
+		// The best follows the score as the tally counts it up; the coins come from the whole round.
+		Play.WaitUntil(host, () => GameData.score > 0, 5f);
+		Assert.True(display.skipAnimationGameObject.activeSelf);
+		int best = GameData.highScore;
+		int coins = (int)Stage.Get(display, "finalCoinCount");
+		Assert.True(best > 0);
+		Assert.True(coins > 35);
+
+		host.Execute("quit");
+		Fresh.Restart();
+		Assert.Equal(best, GameData.highScore);
+		Assert.Equal(coins, GameData.coins);
+		Assert.True(GameData.tutorialViewed);
+		Assert.DoesNotContain("Error:", mLog.ToString());
+	}
+
+	[Fact]
 	public void EscapeSkipsTheTallyToItsEnd()
 	{
 		GameHost host = Menu();
