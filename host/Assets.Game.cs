@@ -402,9 +402,7 @@ public static partial class Assets
 		hit.isTrigger = true;
 		hit.radius = 60f;
 
-		Rigidbody2D rigidbody = goat.AddComponent<Rigidbody2D>();
-		rigidbody.isKinematic = true;
-		rigidbody.gravityScale = 0f;
+		KinematicBody(goat);
 		CircleCollider2D touch = goat.AddComponent<CircleCollider2D>();
 
 		Character character = goat.AddComponent<Character>();
@@ -554,9 +552,7 @@ public static partial class Assets
 		UISprite clippers = AtlasSprite(farmer, "Clippers", atlas, "farmer_clippers", 60f, 20f, 120, 80, 32);
 		UIWidget hand = Stage.Child(farmer, "HandAnchor", -70f, -126f).AddComponent<UIWidget>();
 		ParticleSystem dust = Stage.Child(farmer, "Dust", 0f, -130f).AddComponent<ParticleSystem>();
-		Rigidbody2D rigidbody = farmer.AddComponent<Rigidbody2D>();
-		rigidbody.isKinematic = true;
-		rigidbody.gravityScale = 0f;
+		KinematicBody(farmer);
 		farmer.AddComponent<CircleCollider2D>().radius = 100f;
 
 		FarmerController controller = farmer.AddComponent<FarmerController>();

@@ -401,8 +401,7 @@ public static partial class Assets
 		return Cached("Funnel", () =>
 		{
 			GameObject funnel = Prefab("Funnel");
-			UISprite glow = Stage.Sprite(funnel, "Glow", "funnel_glow1", 0f, 0f, 260, 260, 7);
-			glow.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
+			UISprite glow = AtlasSprite(funnel, "Glow", ReferenceAtlas(Enums.Atlases.Ingame1), "funnel_glow1", 0f, 0f, 260, 260, 7);
 			UISpriteAnimation turn = glow.gameObject.AddComponent<UISpriteAnimation>();
 			turn.namePrefix = "funnel_glow";
 			turn.frameCount = 4;
@@ -426,8 +425,7 @@ public static partial class Assets
 		return Cached("CandyAura", () =>
 		{
 			GameObject aura = Prefab("CandyAura");
-			UISprite halo = Stage.Sprite(aura, "Halo", "candy_halo", 0f, 0f, 220, 220, 0);
-			halo.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
+			UISprite halo = AtlasSprite(aura, "Halo", ReferenceAtlas(Enums.Atlases.Ingame1), "candy_halo", 0f, 0f, 220, 220, 0);
 			TweenScale pulse = halo.gameObject.AddComponent<TweenScale>();
 			pulse.from = Vector3.one * 0.9f;
 			pulse.to = Vector3.one * 1.1f;
@@ -562,8 +560,7 @@ public static partial class Assets
 		return Cached("DanceFloor", () =>
 		{
 			GameObject floor = Prefab("DanceFloor");
-			UISprite background = Stage.Sprite(floor, "Background", "disco_background", 0f, 0f, 1080, 1920, 1);
-			background.atlas = ReferenceAtlas(Enums.Atlases.Ingame1);
+			UISprite background = AtlasSprite(floor, "Background", ReferenceAtlas(Enums.Atlases.Ingame1), "disco_background", 0f, 0f, 1080, 1920, 1);
 			background.alpha = 0.6f;
 			TweenColor fade = background.gameObject.AddComponent<TweenColor>();
 			fade.duration = 1f;

@@ -58,6 +58,13 @@ public static class Stage
 		return sprite;
 	}
 
+	public static UIWidget Widget(GameObject parent, string name, float x, float y, int depth)
+	{
+		UIWidget widget = Child(parent, name, x, y).AddComponent<UIWidget>();
+		widget.depth = depth;
+		return widget;
+	}
+
 	public static UILabel Label(GameObject parent, string name, string text, float x, float y, int depth = 2)
 	{
 		UILabel label = Child(parent, name, x, y).AddComponent<UILabel>();

@@ -94,19 +94,12 @@ public static class GameScene
 		GameObject go = Stage.Child(parent, "CharacterSpawner");
 		CharacterSpawner spawner = go.AddComponent<CharacterSpawner>();
 		spawner.characterPrefab = Assets.Goat;
-		spawner.character1SpawnPoint = Widget(go, "SpawnPoint1", 0f, -250f, 40);
-		spawner.character2SpawnPoint = Widget(go, "SpawnPoint2", 0f, -800f, 50);
-		spawner.movableArea = Widget(go, "MovableArea", 0f, -150f, 0);
+		spawner.character1SpawnPoint = Stage.Widget(go, "SpawnPoint1", 0f, -250f, 40);
+		spawner.character2SpawnPoint = Stage.Widget(go, "SpawnPoint2", 0f, -800f, 50);
+		spawner.movableArea = Stage.Widget(go, "MovableArea", 0f, -150f, 0);
 		spawner.movableArea.width = 1000;
 		spawner.movableArea.height = 1500;
 		return spawner;
-	}
-
-	private static UIWidget Widget(GameObject parent, string name, float x, float y, int depth)
-	{
-		UIWidget widget = Stage.Child(parent, name, x, y).AddComponent<UIWidget>();
-		widget.depth = depth;
-		return widget;
 	}
 
 	/// <summary>

@@ -27,8 +27,8 @@ public static class StoreScene
 		GameObject spawnerObject = Stage.Child(characters.gameObject, "CharacterSpawner");
 		CharacterSpawner spawner = spawnerObject.AddComponent<CharacterSpawner>();
 		spawner.characterPrefab = Assets.StoreGoat;
-		spawner.character1SpawnPoint = Widget(spawnerObject, "SpawnPoint1", -250f, 500f, 10);
-		spawner.character2SpawnPoint = Widget(spawnerObject, "SpawnPoint2", 250f, 500f, 20);
+		spawner.character1SpawnPoint = Stage.Widget(spawnerObject, "SpawnPoint1", -250f, 500f, 10);
+		spawner.character2SpawnPoint = Stage.Widget(spawnerObject, "SpawnPoint2", 250f, 500f, 20);
 
 		GameObject screenObject = Stage.Panel(root, "Store", 1f, 2).gameObject;
 		StoreScreen screen = screenObject.AddComponent<StoreScreen>();
@@ -98,12 +98,5 @@ public static class StoreScene
 		Stage.OnClick(no, screen, "NoButtonPressed");
 		Stage.OnClick(no, screen, "Hide");
 		return screen;
-	}
-
-	private static UIWidget Widget(GameObject parent, string name, float x, float y, int depth)
-	{
-		UIWidget widget = Stage.Child(parent, name, x, y).AddComponent<UIWidget>();
-		widget.depth = depth;
-		return widget;
 	}
 }
