@@ -108,7 +108,7 @@ namespace UnityEngine
 			if (sInStep || sQuit) return;
 			sQuit = true;
 			MessageAll("OnApplicationQuit");
-			// Objects made by OnDestroy handlers (a singleton asked for) go in the next round.
+			// Objects made by OnDestroy handlers (a singleton asked for) go in the next pass.
 			for (List<GameObject> left; (left = new List<GameObject>(SceneObjects())).Count > 0; )
 				foreach (GameObject go in left)
 					if (go.transform.parent == null) DestroyNow(go);
