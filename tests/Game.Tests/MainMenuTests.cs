@@ -6,16 +6,6 @@ using static Play;
 public class MainMenuTests
 {
 	/// <summary>
-	/// A new player's main menu, booted through the host, its objects started.
-	/// </summary>
-	private static GameHost Menu()
-	{
-		GameHost host = Fresh.Boot("main");
-		host.Wait(0.5f);
-		return host;
-	}
-
-	/// <summary>
 	/// The same player's main menu after a restart of the host.
 	/// </summary>
 	private static GameHost Restart()
@@ -30,11 +20,6 @@ public class MainMenuTests
 	private static float Alpha(string panel)
 	{
 		return GameObject.Find(panel).GetComponent<UIPanel>().alpha;
-	}
-
-	private static string SpriteOf(string name)
-	{
-		return GameObject.Find(name).GetComponent<UISprite>().spriteName;
 	}
 
 	/// <summary>
@@ -73,7 +58,7 @@ public class MainMenuTests
 		host.Click("MusicButton");
 		Assert.Equal(0f, AudioClipManager.Instance.MusicVolume);
 		Assert.Equal(0f, AudioClipManager.Instance.GetMusic(Assets.MenuMusic.referenceName).volume);
-		Assert.Equal("btn_music_off", SpriteOf("MusicButton"));
+		Assert.Equal("btn_music_off", Sprite("MusicButton"));
 
 		host = Restart();
 
@@ -82,7 +67,7 @@ public class MainMenuTests
 		host.Click("OptionsButton");
 		host.Click("MusicButton");
 		Assert.Equal(1f, AudioClipManager.Instance.MusicVolume);
-		Assert.Equal("btn_music_on", SpriteOf("MusicButton"));
+		Assert.Equal("btn_music_on", Sprite("MusicButton"));
 	}
 
 	[Fact]
@@ -102,7 +87,7 @@ public class MainMenuTests
 		host.Click("OptionsButton");
 		host.Click("SFXButton");
 		Assert.Equal(1f, AudioClipManager.Instance.EffectVolume);
-		Assert.Equal("btn_sfx_on", SpriteOf("SFXButton"));
+		Assert.Equal("btn_sfx_on", Sprite("SFXButton"));
 	}
 
 	[Fact]

@@ -5,9 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the tests share to drive the game through the host: the goats on the field, waiting for
-/// something to happen, the scenes loaded frame by frame, what labels and sprites show, and the
-/// game's log.
+/// What the tests share to drive the game through the host: a new player's menu, the goats on the
+/// field, waiting for something to happen, the scenes loaded frame by frame, what labels and
+/// sprites show, and the game's log.
 /// </summary>
 public static class Play
 {
@@ -25,6 +25,16 @@ public static class Play
 		{
 			return CharacterSpawner.Current.spawnedCharacter2;
 		}
+	}
+
+	/// <summary>
+	/// A new player's main menu, booted through the host, its objects started.
+	/// </summary>
+	public static GameHost Menu()
+	{
+		GameHost host = Fresh.Boot("main");
+		host.Wait(0.5f);
+		return host;
 	}
 
 	/// <summary>

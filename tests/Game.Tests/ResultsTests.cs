@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class ResultsTests : IDisposable
 {
@@ -12,7 +13,7 @@ public class ResultsTests : IDisposable
 	/// <summary>
 	/// What the game logs during the test.
 	/// </summary>
-	private readonly StringWriter mLog = Play.Capture();
+	private readonly StringWriter mLog = Capture();
 
 	public void Dispose()
 	{
@@ -55,11 +56,11 @@ public class ResultsTests : IDisposable
 	public void AFirstRoundQuitOnTheResultsScreenBeforeTheTallyEndsIsKeptAfterARestart()
 	{
 		GameHost host = Fresh.Boot("game");
-		host.Touch(GameHost.ScreenPointOf(Play.Goat1.gameObject));
-		Play.WaitUntil(host, () => Application.loadedLevelName == "gameover", 120f);
+		host.Touch(GameHost.ScreenPointOf(Goat1.gameObject));
+		WaitUntil(host, () => Application.loadedLevelName == "gameover", 120f);
 		FinalScoreDisplay display = UnityEngine.Object.FindObjectOfType<FinalScoreDisplay>();
 		// The best follows the score as the tally counts it up; the coins come from the whole round.
-		Play.WaitUntil(host, () => GameData.score > 0, 5f);
+		WaitUntil(host, () => GameData.score > 0, 5f);
 		Assert.True(display.skipAnimationGameObject.activeSelf);
 		int best = GameData.highScore;
 		int coins = (int)Stage.Get(display, "finalCoinCount");
@@ -242,13 +243,6 @@ public class ResultsTests : IDisposable
 		Assert.Equal("powerupselect", Application.loadedLevelName);
 		Assert.Equal(0, starts);
 		Assert.DoesNotContain("Error:", mLog.ToString());
-	}
-
-	private static GameHost Menu()
-	{
-		GameHost host = Fresh.Boot("main");
-		host.Wait(0.5f);
-		return host;
 	}
 
 	/// <summary>

@@ -27,8 +27,7 @@ public class StoreTests : IDisposable
 	[Fact]
 	public void TheMenuStoreButtonOpensTheStoreToItsStingerAndEscapeLeadsBackToTheMenu()
 	{
-		GameHost host = Fresh.Boot("main");
-		host.Wait(0.5f);
+		GameHost host = Menu();
 		Assert.True(host.Click("StoreButton"));
 		Assert.Equal(new[] { "main", "loading", "store" }, Loads(host, 1.5f));
 		Assert.True(Music(Assets.SplashStinger).isPlaying);
