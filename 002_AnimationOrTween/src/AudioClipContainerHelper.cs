@@ -29,6 +29,7 @@ public sealed class AudioClipContainerHelper : MonoBehaviour
 		{
 			FadeInfo tempInfo = mActiveFades[source];
 			StopCoroutine(mActiveFades[source].coroutine);
+			mActiveFades.Remove(source);
 			tempInfo.SendOnComplete();
 		}
 
