@@ -78,6 +78,11 @@ public class NetMesh
 			tris[i*3+5] = i+1;
 		}
 		
+		// The tail triangle closes the strip from the last node's pair to the tail vertex.
+		tris[tris.Length - 3] = t.Length*2 - 1;
+		tris[tris.Length - 2] = t.Length*2 + 1;
+		tris[tris.Length - 1] = t.Length*2;
+		
 		mMesh.triangles = tris;
 	}
 	

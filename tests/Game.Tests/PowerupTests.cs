@@ -296,6 +296,10 @@ public class PowerupTests
 
 			Assert.True(Rope.Current.netActive && NetPowerupRope.Current.line.active);
 			Assert.True(AudioClipManager.Instance.IsEffectPlaying("net_loop"));
+			// The net closes on the tail: its last triangle is the last pair of nodes and the tail.
+			Mesh mesh = GameObject.Find("NetMesh").GetComponent<MeshFilter>().mesh;
+			int tail = mesh.vertices.Length - 1;
+			Assert.Equal(new[] { tail - 2, tail, tail - 1 }, mesh.triangles[^3..]);
 			// Swept from side to side, it fills up, and the goats eat none of it yet.
 			float y = GameHost.ScreenPointOf(Goat1.gameObject).y;
 			for (int i = 0; i < 100; i++)
