@@ -159,11 +159,11 @@ public abstract class EnemyController : PoolableItem
 
 	public void SetFlip( UIBasicSprite.Flip flip )
 	{
+		bool colliderFlipped = false;
 		for ( int i = 0; i < sprites.Length; i++ )
 		{
-			// Sprites sitting at local x = 0 need no mirroring. Each sprite that is off centre and
-			// changes facing also negates the collider offset, so the offset flips once per such
-			// sprite.
+			// Sprites sitting at local x = 0 need no mirroring. The first sprite that is off centre
+			// and changes facing also negates the collider offset, so the offset flips once.
 			if ( sprites[i].cachedTransform.localPosition.x != 0f )
 			{
 				if ( flip != sprites[i].flip )
@@ -172,9 +172,13 @@ public abstract class EnemyController : PoolableItem
 					pos.x *= -1f;
 					sprites[i].cachedTransform.localPosition = pos;
 
-					pos = collider.offset;
-					pos.x *= -1f;
-					collider.offset = pos;
+					if ( !colliderFlipped )
+					{
+						pos = collider.offset;
+						pos.x *= -1f;
+						collider.offset = pos;
+						colliderFlipped = true;
+					}
 				}
 			}
 			sprites[i].flip = flip;
