@@ -53,6 +53,8 @@ public abstract class PowerupController : MonoBehaviour
         Messenger.RemoveListener("onGameOver",           OnGameOver);
         Messenger.RemoveListener("onBonusAreaLoading",   OnEnterBonusArea);
         Messenger.RemoveListener("onBonusAreaUnloading", OnLeaveBonusArea);
+        // Added by a pickup collected in a bonus area that is left after this object is gone.
+        Messenger.RemoveListener("onLeaveBonusArea", OnBonusTransitionEnd);
     }
 
     protected virtual void OnPause()    { mPaused = true; }
