@@ -43,7 +43,8 @@ public class StoreScreen : MonoBehaviour
     public ExtendedAudioClip moonVO;
     public ExtendedAudioClip tokyoVO;
     public ExtendedAudioClip[] characterVO;
-    private Coroutine mEnvironmentVORoutine = null;
+    // Static, as the store reloads on each environment pick and the routine outlives the screen.
+    private static Coroutine mEnvironmentVORoutine = null;
     //===================================================================
     // Unity Methods
     //===================================================================
