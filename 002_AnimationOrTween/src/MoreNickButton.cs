@@ -29,6 +29,12 @@ public class MoreNickButton : MonoBehaviour
 		mButton = GetComponent<UIButton>();
         Extra.Wrapper.DumpGameObject(this);
 	}
+
+	// Leaving while the billboard is awaited stops EstablishConnection before it unsubscribes.
+	void OnDestroy() {
+		UpsightManager.onBillboardAppearEvent -= OnBillboardAppeared;
+		UpsightManager.onBillboardDismissEvent -= OnBillboardDismissed;
+	}
 	#endregion
 	#endregion
 	#region Public
