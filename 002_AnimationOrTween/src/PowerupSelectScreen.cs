@@ -139,7 +139,8 @@ public class PowerupSelectScreen : MonoBehaviour
 		// single digit 0-9.
 		int slot = int.Parse(UIEventTrigger.current.name.Substring(UIEventTrigger.current.name.Length - 1, 1));
 		
-		if(slot != -1)
+		// An empty slot has nothing to give back.
+		if(slot != -1 && selectedPowerups[slot] != null)
 		{
 			mCoins += selectedPowerups[slot].priceToUnlock;
 			coinBankLevel.UpdateValue(mCoins);
