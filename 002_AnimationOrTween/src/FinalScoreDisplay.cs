@@ -1056,6 +1056,7 @@ public class FinalScoreDisplay : MonoBehaviour
 		// component stops here. WaitForStinger is restarted right after so the music still moves
 		// on to the loop track.
 		StopAllCoroutines();
+		CancelInvoke("FinalHighScore");
 		// This has to come after StopAllCoroutines, or it would be cancelled along with the
 		// others.
 		StartCoroutine(WaitForStinger());

@@ -302,6 +302,11 @@ namespace UnityEngine
 			sInvokes.Add(new Timer { target = target, method = method, due = Time.sTime + time });
 		}
 
+		internal static void CancelInvoke(MonoBehaviour target, string method)
+		{
+			sInvokes.RemoveAll(t => t.target == target && t.method == method);
+		}
+
 		/// <summary>Registers a load for the next Step.</summary>
 		internal static void QueueLoad(int index, AsyncOperation op)
 		{

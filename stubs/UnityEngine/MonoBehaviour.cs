@@ -76,5 +76,11 @@ namespace UnityEngine
 		{
 			Engine.AddInvoke(this, methodName, time);
 		}
+
+		/// <summary>Cancels this behaviour's pending calls of the method of that name.</summary>
+		public void CancelInvoke(string methodName)
+		{
+			Engine.CancelInvoke(this, methodName);
+		}
 	}
 }
