@@ -314,6 +314,13 @@ public class NoTouchOverlay : MonoBehaviour
 
             if (!mActive) // If player is holding a character down then defeat the purpose of showing prompt.
             {
+                // A fade back in that is still running would raise time and volume behind the
+                // prompt; the next grab starts it again.
+                mTimeFadeIn.enabled = false;
+                if (mTweenVolumeRoutine != null)
+                {
+                    StopCoroutine(mTweenVolumeRoutine);
+                }
                 mActive = true;
                 overlayContainer.GetComponent<UIPanel>().alpha = 1f;
                 promptLabel.alpha = 1f;
@@ -331,6 +338,8 @@ public class NoTouchOverlay : MonoBehaviour
         }
         else
         {
+            // Focus also comes at startup while OnEnable's handler is in, so it is added only once.
+            UICamera.onPress -= OnPressed;
             UICamera.onPress += OnPressed;
         }
     }

@@ -133,6 +133,8 @@ public class RoundTests
 		host.Wait(1f);
 		Assert.False(scroller.enabled);
 		Assert.Contains("Prompt \"Touch a goat to run\"\n", host.Show());
+		// Focus comes as the player starts; a touch still takes the one goat.
+		overlay.SendMessage("OnApplicationFocus", true);
 
 		Vector2 point = GameHost.ScreenPointOf(Goat1.gameObject);
 		host.Touch(point);
