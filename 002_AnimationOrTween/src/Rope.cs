@@ -53,8 +53,6 @@ public class Rope : MonoBehaviour
 		{
 			Debug.LogError("Rope initialized without setting the tail transform");
 			Destroy(this);
-            // Only this first failure clears Current; the Rigidbody2D check below leaves it set to
-            // a destroyed rope.
             _current = null;
 			return;
 		}
@@ -67,6 +65,7 @@ public class Rope : MonoBehaviour
 		{
 			Debug.LogError("Rope's connected head and tail Transforms must have a Rigidbody2D attached");
 			Destroy(this);
+			_current = null;
 			return;
 		}
 
@@ -365,6 +364,8 @@ public class Rope : MonoBehaviour
 			}
 		}
 		VectorLine.Destroy(ref mLine);
+		VectorLine.Destroy(ref mBrokenLine1);
+		VectorLine.Destroy(ref mBrokenLine2);
 	}
 
 	public void ActivateChain()
