@@ -423,9 +423,6 @@ public class NGUIParticleSystem : MonoBehaviour
 			for( int j = 0; j < this.mComponents.Length; j++ )
 			{
 				var component = this.mComponents[j];
-				// Init below depends on system and worldSpace being assigned here.
-				component.worldSpace = this.worldSpace;
-				component.system = this;
 				
 				if( component.enabled )
 				{
@@ -439,10 +436,15 @@ public class NGUIParticleSystem : MonoBehaviour
 			}
 		}
 		
-		// Init runs after every component has its system reference. The velocity conversion needs
-		// the parent transform.
+		// Every component gets its system reference before Init, even with no particles yet, so
+		// that particles added by SetMaxParticles find it. The velocity conversion needs the parent
+		// transform.
 		for( int i = 0; i < this.mComponents.Length; i++ )
+		{
+			this.mComponents[i].worldSpace = this.worldSpace;
+			this.mComponents[i].system = this;
 			this.mComponents[i].Init();
+		}
 	}
 	
 	void Update()
@@ -456,6 +458,8 @@ public class NGUIParticleSystem : MonoBehaviour
 			{
 				this.mActiveIndex --;
 				this.mParticles.Swap(this.mActiveIndex, i);
+				// The particle swapped in has not been updated this frame yet.
+				i --;
 			}
 		}
 		
