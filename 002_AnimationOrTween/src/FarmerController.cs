@@ -210,7 +210,8 @@ public class FarmerController : MonoBehaviour
 		clip.Play();
 		currentTaunt = clip;
 		
-		StartCoroutine(WaitForTauntToEnd(clip, callback));
+		// Runs on GameManager, so a pause's StopAllCoroutines cannot leave isTaunting set.
+		GameManager.Instance.StartCoroutine(WaitForTauntToEnd(clip, callback));
 	}
 	
 	public void LotionTaunt()
@@ -310,8 +311,6 @@ public class FarmerController : MonoBehaviour
 		if (mActive)
 		{
 			mActive = false;
-			// StopAllCoroutines also stops taunt waiters on this object, which can leave
-			// isTaunting set.
 			StopAllCoroutines();
 			headSprite.spriteName = currentHead;
 		}
@@ -726,9 +725,10 @@ public class FarmerController : MonoBehaviour
 	
 	private void OnTutorialKnockbackComplete()
 	{
-		// StopAllCoroutines also ends blinking and taunt waiters on this object. Coroutines
-		// started on GameManager keep running.
+		// StopAllCoroutines also ends blinking, so it is marked stopped for OnUnpause to start it
+		// again. Coroutines started on GameManager keep running.
 		StopAllCoroutines();
+		mActive = false;
 		// Zero multipliers freeze movement until WaitForTutorialEnd removes exactly these entries.
 		// List.Remove drops one matching value per call.
 		instance.speedMultipliersX.multipliers.Add(0f);

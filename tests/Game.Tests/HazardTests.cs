@@ -295,6 +295,18 @@ public class HazardTests
 	}
 
 	[Fact]
+	public void ATauntThatAPauseCatchesStillEnds()
+	{
+		GameHost host = Round();
+		WaitUntil(host, () => FarmerController.IsTaunting, 4f);
+		Messenger.Broadcast("onGamePaused");
+		host.Wait(1.5f);
+		Messenger.Broadcast("onGameUnpaused");
+		host.Wait(0.1f);
+		Assert.False(FarmerController.IsTaunting);
+	}
+
+	[Fact]
 	public void SegmentsLayOutTheirSceneryFromTheDataInTheTileSetsLook()
 	{
 		using (StringWriter log = Capture())
