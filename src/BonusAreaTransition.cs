@@ -195,8 +195,8 @@ public class BonusAreaTransition : MonoBehaviour
         InBonusArea = true;
         // The normal tile assets are unloaded before the bonus ones load.
         // Resources.UnloadUnusedAssets later frees whatever is left unreferenced.
-        MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.UnloadAssets();
-        MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.bonusAreaTileSet.LoadAssets();
+        GameManager.Instance.fieldSettings.tileSet.UnloadAssets();
+        GameManager.Instance.fieldSettings.tileSet.bonusAreaTileSet.LoadAssets();
 
         // The snapshot must be taken before the reset, because LoadFromSnapshot restores the run
         // from it on exit.
@@ -215,7 +215,7 @@ public class BonusAreaTransition : MonoBehaviour
         
         Resources.UnloadUnusedAssets();
 
-        BackgroundTileSetSprites spriteInfo = MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.bonusAreaTileSet.tileSprites;
+        BackgroundTileSetSprites spriteInfo = GameManager.Instance.fieldSettings.tileSet.bonusAreaTileSet.tileSprites;
         // Reskins the segment already on screen. The transition strip gets a sprite that joins the
         // new tile to the next segment's tile.
         scroller.CurrentSegment.field.atlas = AtlasManager.Instance.atlases[(int)spriteInfo.atlas].referenceAtlas;
@@ -231,8 +231,8 @@ public class BonusAreaTransition : MonoBehaviour
 
     private void UnloadBonusArea()
     {
-        MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.bonusAreaTileSet.UnloadAssets();
-        MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.LoadAssets();
+        GameManager.Instance.fieldSettings.tileSet.bonusAreaTileSet.UnloadAssets();
+        GameManager.Instance.fieldSettings.tileSet.LoadAssets();
 
         scroller.LoadFromSnapshot();
         // Bonus entrances are removed outright. Other items are cleared only where they sit below

@@ -135,8 +135,8 @@ public class ConvertController : TimedEffectPowerupController<GenericParticleEff
 
                 // Replacing index j keeps the loop valid only if ReplaceBadItem leaves the list
                 // length unchanged.
-                segment.ReplaceBadItem(j, MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.itemPrefabs.GetRandomElement());
-                AudioClipManager.Instance.PlayEffect(MonoBehaviourSingleton<GameManager>.Instance.lightningSound, true);
+                segment.ReplaceBadItem(j, GameManager.Instance.fieldSettings.tileSet.itemPrefabs.GetRandomElement());
+                AudioClipManager.Instance.PlayEffect(GameManager.Instance.lightningSound, true);
 
                 StartCoroutine(ReturnEffectOnceComplete(effect));
             }

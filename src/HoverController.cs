@@ -32,7 +32,7 @@ public class HoverController : TimedPowerupController
         // Not stopped in OnDeactivate, so the burst finishes even if hover ends first.
         StartCoroutine(SpeedUp(2f));
 
-        AudioClipManager.Instance.PlayEffect(MonoBehaviourSingleton<GameManager>.Instance.hoverLoopSound, true);
+        AudioClipManager.Instance.PlayEffect(GameManager.Instance.hoverLoopSound, true);
     }
 
     protected override void OnDeactivate()
@@ -55,7 +55,7 @@ public class HoverController : TimedPowerupController
             mCharacter1.StartRunning();
             mCharacter2.StartRunning();
 
-            AudioClipManager.Instance.StopEffect(MonoBehaviourSingleton<GameManager>.Instance.hoverLoopSound);
+            AudioClipManager.Instance.StopEffect(GameManager.Instance.hoverLoopSound);
         }
     }
     
@@ -64,7 +64,7 @@ public class HoverController : TimedPowerupController
         base.OnPause();
 
         if (mActive)
-            AudioClipManager.Instance.PauseEffect(MonoBehaviourSingleton<GameManager>.Instance.hoverLoopSound);
+            AudioClipManager.Instance.PauseEffect(GameManager.Instance.hoverLoopSound);
     }
 
     protected override void OnUnpause()
@@ -72,7 +72,7 @@ public class HoverController : TimedPowerupController
         base.OnUnpause();
         
         if (mActive)
-            AudioClipManager.Instance.PlayEffect(MonoBehaviourSingleton<GameManager>.Instance.hoverLoopSound, true);
+            AudioClipManager.Instance.PlayEffect(GameManager.Instance.hoverLoopSound, true);
     }
 
     protected override void StartExpireWarning()

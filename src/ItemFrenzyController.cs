@@ -81,7 +81,7 @@ public class ItemFrenzyController : TimedPowerupController
 		
 		mDiscoFloor.Activate();
 		
-		discoLoop = MonoBehaviourSingleton<GameManager>.Instance.discoLoops.GetRandomElement();
+		discoLoop = GameManager.Instance.discoLoops.GetRandomElement();
 		AudioClipManager.Instance.PauseMusic(MusicLoader.Current.backgroundMusic, 0.2f);
 		AudioClipManager.Instance.PlayMusic(discoLoop, 0.2f);
 
@@ -260,7 +260,7 @@ public class ItemFrenzyController : TimedPowerupController
 	{
 		Vector2 localPosition = scroller.CurrentSegment.field.cachedTransform.InverseTransformPoint(worldPosition);
 		
-		GameObject prefab = MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.itemPrefabs.GetRandomElement();
+		GameObject prefab = GameManager.Instance.fieldSettings.tileSet.itemPrefabs.GetRandomElement();
 		
 		ItemController spawnedItem = scroller.CurrentSegment.SpawnItem(prefab, localPosition);
 		

@@ -6,7 +6,7 @@ public class PlayButton : MonoBehaviour
 	{
 		AudioClipManager.Instance.StopSavingWhenStoppingAllMusic("nasty_goats_musicloopv1");
 
-		if (!MonoBehaviourSingleton<GameManager>.Instance.LoadLevelWithSoundEffect("game", MonoBehaviourSingleton<GameManager>.Instance.buttonClickSound))
+		if (!GameManager.Instance.LoadLevelWithSoundEffect("game", GameManager.Instance.buttonClickSound))
 			return;
 
 		Messenger.Broadcast("onNewGameStart");

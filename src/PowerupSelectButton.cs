@@ -11,7 +11,7 @@ public class PowerupSelectButton : MonoBehaviour
 	{
 		if(GameData.tutorialViewed.GetValueOrDefault())
 		{
-			if (!MonoBehaviourSingleton<GameManager>.Instance.LoadLevelWithSoundEffect("powerupselect", MonoBehaviourSingleton<GameManager>.Instance.buttonClickSound))
+			if (!GameManager.Instance.LoadLevelWithSoundEffect("powerupselect", GameManager.Instance.buttonClickSound))
 				return;
 
 			if (stingerSound != null && stingerSound.clip != null)
@@ -19,7 +19,7 @@ public class PowerupSelectButton : MonoBehaviour
 			
 		}else
 		{
-			if (!MonoBehaviourSingleton<GameManager>.Instance.LoadLevelWithSoundEffect("game", MonoBehaviourSingleton<GameManager>.Instance.buttonClickSound))
+			if (!GameManager.Instance.LoadLevelWithSoundEffect("game", GameManager.Instance.buttonClickSound))
 				return;
 			Messenger.Broadcast("onNewGameStart");
 		}

@@ -18,7 +18,7 @@ public class StoreButton : MonoBehaviour
 
 	public void OnButtonClicked()
 	{
-		if (!MonoBehaviourSingleton<GameManager>.Instance.LoadLevelWithSoundEffect("store", MonoBehaviourSingleton<GameManager>.Instance.buttonClickSound))
+		if (!GameManager.Instance.LoadLevelWithSoundEffect("store", GameManager.Instance.buttonClickSound))
 			return;
 
 		if (stingerSound != null && stingerSound.clip != null)
