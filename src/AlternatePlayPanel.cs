@@ -42,7 +42,7 @@ public class AlternatePlayPanel : MonoBehaviour
 		mVisible = !mVisible;
 
 		// The other panel is shown exactly when this one is hidden.
-		otherPanel.SetActive(mVisible == false ? true : false);
+		otherPanel.SetActive(!mVisible);
 		showHideTween.Toggle();
 	}
 

@@ -24,14 +24,14 @@ public class CharacterPausedState : CharacterState
 	/// </summary>
 	public override void OnPress (bool pressed)
 	{
-		if(pressed && mGrabbed == false)
+		if(pressed && !mGrabbed)
 		{
 			owner.touchID = UICamera.currentTouchID;
 			owner.touchPos = UICamera.currentTouch.pos;
 			mGrabbed = true;
 			Messenger.Broadcast("onCharacterGrabbed");
 		}
-		else if(mGrabbed && pressed == false && owner.touchID == UICamera.currentTouchID)
+		else if(mGrabbed && !pressed && owner.touchID == UICamera.currentTouchID)
 		{
 			mGrabbed = false;
 			owner.touchID = -4;

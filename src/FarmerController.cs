@@ -200,7 +200,7 @@ public class FarmerController : MonoBehaviour
 	{
 		// The first taunt always plays. After that a taunt is skipped while one is playing, or
 		// with a 50% chance.
-		if (forcedFirstTaunt == true && (isTaunting == true || Random.Range(0, 100) >= 50))
+		if (forcedFirstTaunt && (isTaunting || Random.Range(0, 100) >= 50))
 			return;
 		
 		forcedFirstTaunt = true;
@@ -261,7 +261,7 @@ public class FarmerController : MonoBehaviour
 	{
 		instance.PlayTaunt(VO_TAUNTS.GetRandomElement());
 		
-		if (fence == true)
+		if (fence)
 		{
 			// Zero is set here so UpdateExpression keeps tracking lastExpression. The value -1
 			// stops it from being updated.
@@ -593,7 +593,7 @@ public class FarmerController : MonoBehaviour
 
 	private void OnChainBrokenInvincibilityOver()
 	{
-		if (characterIsColliding == true)
+		if (characterIsColliding)
 			Hit();
 	}
 
@@ -631,9 +631,9 @@ public class FarmerController : MonoBehaviour
 	private void Hit()
 	{
 		// Disabled states, such as pause, knockback setup or game over, never count as a catch.
-		if (enabled == true)
+		if (enabled)
 		{
-			if (Rope.Current.chainActive == true)
+			if (Rope.Current.chainActive)
 			{
 				Rope.Current.BreakChain();
 			}

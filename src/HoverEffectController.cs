@@ -42,7 +42,7 @@ public class HoverEffectController : FlashableEffectController
         // The board hides by alpha while particles hide by disabling their renderers, so hiding
         // does not stop emission.
         hoverboardSprite.alpha = enabled ? 1f : 0f;
-        mHoverParticleRenderer.enabled = (enabled);
-        mBgParticleRenderer.enabled = (enabled);
+        mHoverParticleRenderer.enabled = enabled;
+        mBgParticleRenderer.enabled = enabled;
     }
 }

@@ -27,7 +27,7 @@ public class InitialTutorialMessage : MonoBehaviour
 	{
 		mLabel = GetComponent<UILabel>();
 		mLabel.text = Localization.Get("TUTORIAL_TEXT_0");
-		mLabel.color = MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.tileSet.textColor;
+		mLabel.color = GameManager.Instance.fieldSettings.tileSet.textColor;
 		mInitialized = true;
 	}
 
@@ -44,7 +44,7 @@ public class InitialTutorialMessage : MonoBehaviour
 	void OnUnpause()
 	{
 		// An unpause can arrive before Start, so initialise here as well.
-		if (mInitialized == false)
+		if (!mInitialized)
 		{
 			Init();
 		}

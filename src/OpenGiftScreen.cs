@@ -308,7 +308,7 @@ public class OpenGiftScreen : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if (giftIconSprite.enabled == false)
+        if (!giftIconSprite.enabled)
         {
             for (int i = 0; i < confettiBurst.emitters.Length; i++)
                 confettiBurst.emitters[i].Simulate(Time.unscaledDeltaTime, true, false);
@@ -329,9 +329,9 @@ public class OpenGiftScreen : MonoBehaviour
             {
                 // Back key opens the gift if it is still unopened, otherwise closes only once the
                 // close button is showing.
-                if (mOpenGiftRoutine == null && powerupIconSprite.enabled == false && coinGiftSprite.enabled == false)
+                if (mOpenGiftRoutine == null && !powerupIconSprite.enabled && !coinGiftSprite.enabled)
                     ShowGift();
-                else if (closeButton.activeInHierarchy == true)
+                else if (closeButton.activeInHierarchy)
                     Hide();
             }
         }
@@ -340,7 +340,7 @@ public class OpenGiftScreen : MonoBehaviour
     public void Hide()
     {
         // The screen cannot close before the gift has been opened.
-        if (giftIconSprite.enabled == true) return;
+        if (giftIconSprite.enabled) return;
 
         // Adds up this results screen's prizes statically for code that runs after the screen is
         // closed.

@@ -24,7 +24,7 @@ public class StateMachine<T, U> where T : State<U> where U : class
 			return;
 		}
 		
-		if(mStates.ContainsKey(stateName) == false)
+		if(!mStates.ContainsKey(stateName))
 		{
 			mStates.Add(stateName, state);
 		}

@@ -56,7 +56,7 @@ public class TipBox : MonoBehaviour
 			tweenPosition.PlayForward();
 			enabled = false;
 		}
-		else if(mTransform.position.y < 1.0f && mPlayedVO == false && mTutorialIndex > -1)
+		else if(mTransform.position.y < 1.0f && !mPlayedVO && mTutorialIndex > -1)
 		{	
 			Announcer.PlayAnnouncementOverride(tutorialVO[mTutorialIndex].referenceName);	
 			
