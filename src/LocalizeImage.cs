@@ -19,14 +19,14 @@ public class LocalizeImage : MonoBehaviour
         public float SHD;
     }
 
-    public LocalizeImage.LanguageOptions[] languageOptions;
+    public LanguageOptions[] languageOptions;
     public string imageName;
     public string resourcePath;
     public bool makePixelPerfect = true;
-    public LocalizeImage.PixelRatio pixelRatios;
+    public PixelRatio pixelRatios;
 
     private UITexture mTexture;
-    private LocalizeImage.LanguageOptions mOptions;
+    private LanguageOptions mOptions;
 
     /// <summary>
     /// Loads the texture from Resources under resolution/resourcePath/language/imageName, falling

@@ -77,13 +77,13 @@ public class NetController : TimedPowerupController
 			Rope.Current.SetPixelWidth(Rope.Current.settings.width*0.3f);
 		}
 		
-		Rope.Current.line.color = (Color32)Rope.Current.settings.netColor;
+		Rope.Current.line.color = Rope.Current.settings.netColor;
 		
 		Rope.Current.netActive = true;
 		mNetRope.line.active = true;
 		mNetRope.line.collider = true;
 		
-		mNetRope.line.color = (Color32)Rope.Current.settings.netColor;
+		mNetRope.line.color = Rope.Current.settings.netColor;
 		mNetRope.SetPixelWidth(Rope.Current.settings.width*0.3f);
 		
 		mUpdateRoutine = StartCoroutine(UpdateNet());
@@ -106,7 +106,7 @@ public class NetController : TimedPowerupController
 		Rope.Current.SetPixelWidth(Rope.Current.settings.width);
 		// The colour goes back to the chain colour only while the line still uses the chain
 		// texture; otherwise it uses the default colour.
-		Rope.Current.line.color = Rope.Current.line.texture == Rope.Current.settings.chainTexture ? (Color32)Rope.Current.settings.chainColor : (Color32)Rope.Current.settings.defaultColor;
+		Rope.Current.line.color = Rope.Current.line.texture == Rope.Current.settings.chainTexture ? Rope.Current.settings.chainColor : Rope.Current.settings.defaultColor;
 		
 		Rope.Current.netActive = false;
 		
@@ -179,7 +179,7 @@ public class NetController : TimedPowerupController
 			while (count < 4)
 			{
 				Vector3 randPos = mNetRope.nodes.GetRandomElement().position;
-				mWaterfall.Emit(randPos, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0f) * mWaterfall.startSpeed, mWaterfall.startSize, mWaterfall.startLifetime, (Color32)mWaterfall.startColor);
+				mWaterfall.Emit(randPos, new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0f) * mWaterfall.startSpeed, mWaterfall.startSize, mWaterfall.startLifetime, mWaterfall.startColor);
 				count++;
 			}
 			

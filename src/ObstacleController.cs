@@ -59,7 +59,7 @@ public class ObstacleController : ItemController {
 				Messenger.Broadcast("onGameOver");
 				Rope.Current.Break(other.transform.position, true, false);
 
-				if((int) type == (int) ObstacleType.PIT) {
+				if(type == ObstacleType.PIT) {
 					Character character = other.GetComponentInParent<Character>();
 					// The fall direction points from the character toward the centre of the
 					// nearest collider.

@@ -463,7 +463,7 @@ public class SegmentScroller : MonoBehaviour
         // The scroll path's offset is measured in world units, so this step uses the world-space
         // speed.
         float currentPosition = mLastPathPosition + CurrentWorldSpeed * Time.deltaTime;
-        Vector3 initialPosition = mScrollQueue.Peek().scrollPath.rectTransform.position + (Vector3)mScrollQueue.Peek().scrollPath.GetPoint3D(mLastPathPosition);
+        Vector3 initialPosition = mScrollQueue.Peek().scrollPath.rectTransform.position + mScrollQueue.Peek().scrollPath.GetPoint3D(mLastPathPosition);
 
         // Moves to the next path in the queue by the overflow, so progress carries over and is not
         // lost; one frame skips at most one path.
