@@ -19,7 +19,7 @@ public class CharacterGrabbedState : CharacterState
 	public override void OnPress (bool pressed)
 	{
 		// Only releasing the touch that grabbed this character ends the grab.
-		if(pressed == false && owner.touchID == UICamera.currentTouchID)
+		if(!pressed && owner.touchID == UICamera.currentTouchID)
 		{
 			// In NoOverlap mode a released character follows its partner. Otherwise it stays where
 			// it was dropped.
@@ -56,14 +56,14 @@ public class CharacterGrabbedState : CharacterState
 		Vector3 newLocalPosition = owner.cachedTransform.localPosition + diff * moveSpeed * Time.fixedDeltaTime;
 		
 		// Clamp INSTEAD of using keep within bounds.
-		Vector3 maxTrans = owner.movableArea.transform.localPosition;
+		Vector3 areaCentre = owner.movableArea.transform.localPosition;
 		
 		// Bounds are movableArea centred on its local position, e.g. width 800 at x 0 allows x
 		// from -400 to 400.
-		float minLeft = maxTrans.x + owner.movableArea.width * -0.5f;
-		float maxRight = maxTrans.x + owner.movableArea.width * 0.5f;
-		float maxTop = maxTrans.y + owner.movableArea.height * 0.5f;
-		float minBottom = maxTrans.y + owner.movableArea.height * -0.5f;
+		float minLeft = areaCentre.x + owner.movableArea.width * -0.5f;
+		float maxRight = areaCentre.x + owner.movableArea.width * 0.5f;
+		float maxTop = areaCentre.y + owner.movableArea.height * 0.5f;
+		float minBottom = areaCentre.y + owner.movableArea.height * -0.5f;
 		
 		if(newLocalPosition.x < minLeft)
 		{

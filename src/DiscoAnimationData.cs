@@ -92,8 +92,8 @@ public static class DiscoAnimationData {
 		for (int frameIndex = 0; frameIndex < frameCount; frameIndex++) {
 			int positionCount = animationJson["frames"][frameIndex].Count;
 			frames[frameIndex] = new Pair<int, int>[positionCount];
-			for (int x = 0; x < positionCount; x++) {
-				frames[frameIndex][x] = new Pair<int, int>(animationJson["frames"][frameIndex][x]["x"].AsInt, animationJson["frames"][frameIndex][x]["y"].AsInt);
+			for (int positionIndex = 0; positionIndex < positionCount; positionIndex++) {
+				frames[frameIndex][positionIndex] = new Pair<int, int>(animationJson["frames"][frameIndex][positionIndex]["x"].AsInt, animationJson["frames"][frameIndex][positionIndex]["y"].AsInt);
 			}
 		}
 

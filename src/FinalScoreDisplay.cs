@@ -72,7 +72,7 @@ public class FinalScoreDisplay : MonoBehaviour
 		finalScore = GameData.collectedJunk + GameData.collectedCandy + GameData.highestCombo + GameData.mostCollectedInNetAtOnce;
 		// The coins are rounded from score times ratio. For example, 237 points at a ratio of 0.1
 		// gives 23.7, which rounds to 24 coins added to the existing balance.
-		finalCoinCount = GameData.coins + Mathf.RoundToInt(finalScore * MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.pointToCoinRatio);
+		finalCoinCount = GameData.coins + Mathf.RoundToInt(finalScore * GameManager.Instance.fieldSettings.pointToCoinRatio);
 		finalPrizeBank = GameData.prizeJunkBank + finalScore;
 
 		prizeToUnlock = PrizeData.GetNextToUnlock();
@@ -624,7 +624,7 @@ public class FinalScoreDisplay : MonoBehaviour
 	private void CoinEarnedTally()
 	{
 		coinsEarnedLabel.text = GameData.score.ToString("N0", CultureInfo.CurrentCultureInfo);
-		int coinsEarned = Mathf.RoundToInt(GameData.score * MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.pointToCoinRatio);
+		int coinsEarned = Mathf.RoundToInt(GameData.score * GameManager.Instance.fieldSettings.pointToCoinRatio);
 		currentCoinsEarned = 0;
 		currentCoinsLeftToBeEarned = coinsEarned;
 		// On the first tally, coins fly in and the balance is credited once. If coins were already
@@ -1038,7 +1038,7 @@ public class FinalScoreDisplay : MonoBehaviour
 			}
 			else if (homeButton.isEnabled)
 			{
-				MonoBehaviourSingleton<GameManager>.Instance.LoadLevel("main");
+				GameManager.Instance.LoadLevel("main");
 			}
 		}
 	}
@@ -1078,7 +1078,7 @@ public class FinalScoreDisplay : MonoBehaviour
 		GameData.score = finalScore;
 		currentScoreLabel.text = GameData.score.ToString("N0", CultureInfo.CurrentCultureInfo);
 
-		int coinsEarned = Mathf.RoundToInt(GameData.score * MonoBehaviourSingleton<GameManager>.Instance.fieldSettings.pointToCoinRatio);
+		int coinsEarned = Mathf.RoundToInt(GameData.score * GameManager.Instance.fieldSettings.pointToCoinRatio);
 		coinsEarnedLabel.text = "+" + coinsEarned;
 		// Skipping restores the totals computed in Awake, so the result matches a full tally. Any
 		// crate coins won so far are added on top because finalCoinCount was fixed before any gift
@@ -1126,25 +1126,25 @@ public class FinalScoreDisplay : MonoBehaviour
 	
 	private void StartFly()
 	{
-		int junkForThisToken = 0;
+		int coinsForThisToken = 0;
 		coinsToFly -= 1;
 		// The last token, or any token when less than a full segment is left, takes everything
 		// that remains, so the tokens add up exactly to coinsEarned.
 		if (coinsToFly > 0 && currentCoinsLeftToBeEarned >= coinSegments)
 		{
 			currentCoinsEarned += coinSegments;
-			junkForThisToken = coinSegments;
+			coinsForThisToken = coinSegments;
 			currentCoinsLeftToBeEarned -= coinSegments;
 		}
 		else
 		{
 			currentCoinsEarned += currentCoinsLeftToBeEarned;
-			junkForThisToken = currentCoinsLeftToBeEarned;
+			coinsForThisToken = currentCoinsLeftToBeEarned;
 			currentCoinsLeftToBeEarned = 0;
 		}
 		// EndFly dequeues in the same order. This assumes the tokens land in the same order they
 		// launched.
-		coinsToAddOnEnd.Enqueue(junkForThisToken);
+		coinsToAddOnEnd.Enqueue(coinsForThisToken);
 		coinsEarnedLabel.text = "+" + currentCoinsEarned.ToString("N0", CultureInfo.CurrentCultureInfo);
 	}
 

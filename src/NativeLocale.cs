@@ -41,7 +41,7 @@ public static class NativeLocale
     /// </summary>
     public static string GetDisplayName()
     {
-        string countryCode = string.Empty;
+        string displayName = string.Empty;
 
         using (AndroidJavaClass cls_Locale = new AndroidJavaClass("java.util.Locale"))
         {
@@ -49,11 +49,11 @@ public static class NativeLocale
             {
                 using (var obj_Locale_US = new AndroidJavaObject("java.util.Locale", "en", "US"))
                 {
-                    countryCode = obj_Locale.Call<string>("getDisplayName", obj_Locale_US);
+                    displayName = obj_Locale.Call<string>("getDisplayName", obj_Locale_US);
                 }
             }
         }
 
-        return countryCode;
+        return displayName;
     }
 }

@@ -13,8 +13,8 @@ public class NetMesh
 	private Mesh mMesh;
 	private MeshRenderer mMeshRenderer;
 	
-	private Transform[] t;
-	private Transform[] b;
+	private Transform[] topPoints;
+	private Transform[] bottomPoints;
 	
 	private Transform head;
 	private Transform tail;
@@ -24,7 +24,7 @@ public class NetMesh
 	
 	public void InitMesh(MeshFilter filter, MeshRenderer renderer, Transform[] topLinePoints, Transform[] bottomLinePoints, Transform head, Transform tail, int renderQueue)
 	{
-		// A mismatch is only logged; the code then uses t.Length for both lines.
+		// A mismatch is only logged; the code then uses topPoints.Length for both lines.
 		if (topLinePoints.Length != bottomLinePoints.Length)
 		{
 			Debug.LogError("topLinePoints and bottomLinePoints must be the same length.");
@@ -35,15 +35,15 @@ public class NetMesh
 		
 		renderer.material.renderQueue = renderQueue;
 		
-		t = topLinePoints;
-		b = bottomLinePoints;
+		topPoints = topLinePoints;
+		bottomPoints = bottomLinePoints;
 		this.head = head;
 		this.tail = tail;
 		
 		// With 5 nodes per line: 12 vertices, and (5-1)*2+2 = 10 triangles, or 30 indices.
-		mNumTris = ((t.Length - 1) * 2) + 2;
+		mNumTris = ((topPoints.Length - 1) * 2) + 2;
 		
-		mMesh.vertices = new Vector3[t.Length*2 + 2];
+		mMesh.vertices = new Vector3[topPoints.Length*2 + 2];
 		
 		mMesh.triangles = new int[mNumTris * 3];
 		
@@ -79,9 +79,9 @@ public class NetMesh
 		}
 		
 		// The tail triangle closes the strip from the last node's pair to the tail vertex.
-		tris[tris.Length - 3] = t.Length*2 - 1;
-		tris[tris.Length - 2] = t.Length*2 + 1;
-		tris[tris.Length - 1] = t.Length*2;
+		tris[tris.Length - 3] = topPoints.Length*2 - 1;
+		tris[tris.Length - 2] = topPoints.Length*2 + 1;
+		tris[tris.Length - 1] = topPoints.Length*2;
 		
 		mMesh.triangles = tris;
 	}
@@ -96,9 +96,9 @@ public class NetMesh
 		float currU = 0f;
 		// U runs in equal steps across the strip. With 5 nodes each step is 1/6, with top vertices
 		// at v=1 and bottom vertices at v=0.
-		float deltaU = 1f/(t.Length+1);
+		float deltaU = 1f/(topPoints.Length+1);
 		
-		for (int i = 1; i < t.Length + 1; ++i)
+		for (int i = 1; i < topPoints.Length + 1; ++i)
 		{
 			currU += deltaU;
 			vecs[i*2 - 1] = new Vector2(currU, 1f);
@@ -119,10 +119,10 @@ public class NetMesh
 		
 		vecs[index++] = head.position;
 		
-		for (int i = 0, max = t.Length; i < max; ++i)
+		for (int i = 0, max = topPoints.Length; i < max; ++i)
 		{
-			vecs[index++] = t[i].position;
-			vecs[index++] = b[i].position;
+			vecs[index++] = topPoints[i].position;
+			vecs[index++] = bottomPoints[i].position;
 		}
 		
 		vecs[index] = tail.position;

@@ -28,12 +28,12 @@ public abstract class PoolableItem : MonoBehaviour {
 
 	public void AddSelfToPool<T>(GameObject parent, int capacity, int increment, bool expandable = true) where T : PoolableItem {
 		ObjectPool.Instance.PoolNewObject<T>(this.gameObject.name, () => {
-			T obj = NGUITools.AddChild(parent, this.gameObject).GetComponent<T>();
-			obj.Init();
+			T copy = NGUITools.AddChild(parent, this.gameObject).GetComponent<T>();
+			copy.Init();
 			// Copies keep the prefab's name, because ReturnCopyToPool looks the pool up by the
 			// copy's name.
-			obj.gameObject.name = this.gameObject.name;
-			return obj;
+			copy.gameObject.name = this.gameObject.name;
+			return copy;
 		},
 		(item) => {
 			item.OnLeavePool();
@@ -54,7 +54,7 @@ public abstract class PoolableItem : MonoBehaviour {
 	}
 
 	public virtual T GetCopyFromPool<T>() where T : PoolableItem {
-		return (T) ObjectPool.Instance.GetObject<T>(this.gameObject.name);
+		return ObjectPool.Instance.GetObject<T>(this.gameObject.name);
 	}
 
 	public static void ReturnCopyToPool(PoolableItem copy) {

@@ -146,7 +146,7 @@ public class Rope : MonoBehaviour
 		// segments gives 1 per link.
 		float segmentDistance = (headTailDir.magnitude + settings.slack) * mSegmentsInverse;
 		// The configured mass is split over segments - 2, not over the node count.
-		float segmentMassInverse = settings.rigidbody.mass / (settings.segments - 2);
+		float segmentMass = settings.rigidbody.mass / (settings.segments - 2);
 
 		headTailDir.Normalize();
 		for (int i = 1; i < settings.segments; ++i)	//Create nodes of rope
@@ -157,7 +157,7 @@ public class Rope : MonoBehaviour
 			node.transform.position = pos;
 			node.transform.parent = transform;
 			settings.rigidbody.ApplySettings(nodeBody);
-			nodeBody.mass = segmentMassInverse;
+			nodeBody.mass = segmentMass;
 			if (i > 1)	//Skip first node so it connects to head.
 			{
 				ConnectWithDistanceJoint(node, mRopeNodes[i - 2].gameObject, segmentDistance);

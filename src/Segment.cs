@@ -195,16 +195,16 @@ public class Segment : MonoBehaviour
 
 	/// <summary>
 	/// Clears the segment and spawns the contents of data. Half of the loads show the layout
-	/// mirrored, through a flipped copy, so the shared data is never changed; with third set (a
+	/// mirrored, through a flipped copy, so the shared data is never changed; with skipFlip set (a
 	/// repeat of the data on display, a snapshot or blank data) data is used as it is. Broadcasts
 	/// onNewSegmentLoaded once everything is in place.
 	/// </summary>
-	public void LoadSegment(SegmentData data, bool isBonusArea = false, bool third = false)
+	public void LoadSegment(SegmentData data, bool isBonusArea = false, bool skipFlip = false)
 	{
 		Init();
 		ClearItems();
 
-		if (!third && Extensions.CoinFlip())
+		if (!skipFlip && Extensions.CoinFlip())
 		{
 			data = data.DeepClone();
 			data.FlipXPositions();

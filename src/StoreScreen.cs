@@ -144,8 +144,7 @@ public class StoreScreen : MonoBehaviour
     public void SelectCharacter()
     {
         // With no trigger in progress, as when called from Start, character 1 is chosen.
-        Character spawnPoint            = UIEventTrigger.current == null ? CharacterSpawner.Current.spawnedCharacter1 : UIEventTrigger.current.GetComponent<Character>();
-        currentSelectedCharacter        = spawnPoint;
+        currentSelectedCharacter        = UIEventTrigger.current == null ? CharacterSpawner.Current.spawnedCharacter1 : UIEventTrigger.current.GetComponent<Character>();
         Vector3 sectionPosition         = sectionGlow.transform.position;
         // Moves the highlight glow under whichever character is selected; only x changes.
         sectionPosition.x               = currentSelectedCharacter == CharacterSpawner.Current.spawnedCharacter1 ? CharacterSpawner.Current.character1SpawnPoint.transform.position.x : CharacterSpawner.Current.character2SpawnPoint.transform.position.x;

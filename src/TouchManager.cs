@@ -77,15 +77,15 @@ public class TouchManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 		
 		// Subscribe empty handlers so the delegates are never null
-		onTouchBegan += CreateManagedTouch => {};
+		onTouchBegan += touch => {};
 
-		onTouchMoved += CreateManagedTouch => {};
+		onTouchMoved += touch => {};
 		
-		onTouchEnded += CreateManagedTouch => {};
+		onTouchEnded += touch => {};
 		
-		onTouchCanceled += CreateManagedTouch => {};
+		onTouchCanceled += touch => {};
 		
-		onTouchStationary += CreateManagedTouch => {};
+		onTouchStationary += touch => {};
 	}
 	#endregion
 	

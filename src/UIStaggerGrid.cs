@@ -17,12 +17,12 @@ public class UIStaggerGrid : UIGrid
 	protected override void ResetPosition (List<Transform> list)
 	{
 		base.ResetPosition(list);
-		List<Transform> list2 = GetChildList();
-		for (int i = 1; i < list2.Count; i += 2)
+		List<Transform> children = GetChildList();
+		for (int i = 1; i < children.Count; i += 2)
 		{
-			Vector3 position = list2[i].transform.localPosition;
+			Vector3 position = children[i].transform.localPosition;
 			position.y -= 100;
-			list2[i].transform.localPosition = position;
+			children[i].transform.localPosition = position;
 		}
 	}
 }

@@ -51,10 +51,10 @@ public class VacuumController : TimedPowerupController
 
 			for(int i = 0; i < hitCount; i++)
 			{
-				JunkController button = hits[i].transform.GetComponent<JunkController>();
-				if(button != null)
+				JunkController junk = hits[i].transform.GetComponent<JunkController>();
+				if(junk != null)
 				{
-					Transform t = button.transform;
+					Transform t = junk.transform;
 					Vector3 toRope = Rope.Current.centerTransform.position - t.position;
 					toRope = t.InverseTransformVector(toRope);
 
@@ -66,7 +66,7 @@ public class VacuumController : TimedPowerupController
 						// × force.
 						float f = (1f-(toRope.sqrMagnitude/(radius * radius))) * force * Time.timeScale;
 						Vector3 localForce = toRope.normalized * f;
-						button.body.AddForce(t.TransformVector(localForce), ForceMode2D.Force);
+						junk.body.AddForce(t.TransformVector(localForce), ForceMode2D.Force);
 					}
 				}
 			}
