@@ -122,7 +122,7 @@ public class Character : MonoBehaviour
 	private static string VO_GOAT_15 = "Goat-15(Happy)";
 	private static string VO_GOAT_16 = "Goat-16(Happy)";
 	private static string VO_GOAT_17 = "Goat-17(Happy)";
-	private static string[] GOAT_BLEATS = new string[11]
+	private static string[] GOAT_BLEATS = new string[]
 	{
 		VO_GOAT_7,
 		VO_GOAT_8,
@@ -139,8 +139,8 @@ public class Character : MonoBehaviour
 	private static string VO_GOAT_51 = "Goat-51(Surprise)";
 	private static string VO_GOAT_52 = "Goat-52(Surprise)";
 	private static string VO_GOAT_53 = "Goat-53(Surprise)";
-	private static string[] GOAT_SURPRISE = new string[3] { VO_GOAT_51, VO_GOAT_52, VO_GOAT_53 };
-	private static string[] EYE_DIRECTIONS = new string[8] { "_down", "_downleft", "_downright", "_left", "_straight", "_right", "_upleft", "_upright" };
+	private static string[] GOAT_SURPRISE = new string[] { VO_GOAT_51, VO_GOAT_52, VO_GOAT_53 };
+	private static string[] EYE_DIRECTIONS = new string[] { "_down", "_downleft", "_downright", "_left", "_straight", "_right", "_upleft", "_upright" };
 
 	public CharacterData.CharacterInfo info
 	{
@@ -317,13 +317,13 @@ public class Character : MonoBehaviour
 		yield return new WaitForSeconds(seconds);
 		// Each twitch picks one ear and one direction at random, then swings out, overshoots the
 		// other way and settles back to zero.
-		GameObject ear = ((!Extensions.CoinFlip()) ? rightEarRotationPoint : leftEarRotationPoint);
-		int startingDirection = ((!Extensions.CoinFlip()) ? 1 : (-1));
+		GameObject ear = Extensions.CoinFlip() ? leftEarRotationPoint : rightEarRotationPoint;
+		int startingDirection = Extensions.CoinFlip() ? -1 : 1;
 		float animTime = 0f;
 		// 50 ms out to 10.7 degrees, 0.1 s back to 5.7 degrees the other way, then 0.15 s to rest:
 		// about 0.3 s per twitch.
 		float animDuration = 50f / 1000f;
-		float rotation = 10.7f * (float)startingDirection;
+		float rotation = 10.7f * startingDirection;
 		AudioClipManager.Instance.PlayRandomEffect(earTwitchSounds, true);
 		while (animTime < animDuration)
 		{
@@ -336,7 +336,7 @@ public class Character : MonoBehaviour
 		animTime = 0f;
 		animDuration = 0.1f;
 		float prevRotation = rotation;
-		rotation = 5.7f * (float)(-startingDirection);
+		rotation = 5.7f * -startingDirection;
 		while (animTime < animDuration)
 		{
 			ear.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(prevRotation, rotation, animTime / animDuration));
@@ -488,7 +488,7 @@ public class Character : MonoBehaviour
 	private void WearableUpdated(Character character)
 	{
 		// "onWearableUpdated" is broadcast to every goat; only the one passed in reacts.
-		if (!(character != this))
+		if (character == this)
 		{
 			SetSpriteStates(mInfo.storeSmileSprite);
 			StopCoroutine("ResetExpression");
@@ -511,7 +511,7 @@ public class Character : MonoBehaviour
 
 	private void StartChewing(Character character)
 	{
-		if (!(character != this) && !mGameOver && !mUnloadingLevel && currentState != mInfo.hotSprite && currentState != mInfo.sadSprite && currentState != mInfo.scaredSprite && mPowerupCollectionTimerRoutine == null)
+		if (character == this && !mGameOver && !mUnloadingLevel && currentState != mInfo.hotSprite && currentState != mInfo.sadSprite && currentState != mInfo.scaredSprite && mPowerupCollectionTimerRoutine == null)
 		{
 			// If the head is already animating, the chew loop continues rather than resetting to
 			// the first frame.
@@ -572,7 +572,7 @@ public class Character : MonoBehaviour
 			circleCollider.enabled = !loadAsMenuItem;
 			// Menu goats disable their circle colliders and double their radius; in play the
 			// radius is kept.
-			circleCollider.radius *= ((!loadAsMenuItem) ? 1f : 2f);
+			circleCollider.radius *= loadAsMenuItem ? 2f : 1f;
 		}
 	}
 
@@ -700,10 +700,10 @@ public class Character : MonoBehaviour
 		// sprite name means "nothing worn".
 		if (hatSprite.spriteName == item && !force)
 		{
-			item = "acc_hat01";
+			item = DEFAULT_HAT_SPRITE;
 		}
 		hatSprite.spriteName = item;
-		hatSprite.enabled = item != "acc_hat01";
+		hatSprite.enabled = item != DEFAULT_HAT_SPRITE;
 		// These two nanny characters wear a bow when no hat is set; returns false because no store
 		// hat is worn.
 		if ((mInfo.prefix == "nanny01_" || mInfo.prefix == "nanny03_") && !hatSprite.enabled)
@@ -719,10 +719,10 @@ public class Character : MonoBehaviour
 	{
 		if (glassesSprite.spriteName == item && !force)
 		{
-			item = "acc_glasses01";
+			item = DEFAULT_GLASSES_SPRITE;
 		}
 		glassesSprite.spriteName = item;
-		glassesSprite.enabled = item != "acc_glasses01";
+		glassesSprite.enabled = item != DEFAULT_GLASSES_SPRITE;
 		return glassesSprite.enabled;
 	}
 
@@ -730,10 +730,10 @@ public class Character : MonoBehaviour
 	{
 		if (maskSprite.spriteName == item && !force)
 		{
-			item = "acc_mask01";
+			item = DEFAULT_MASK_SPRITE;
 		}
 		maskSprite.spriteName = item;
-		maskSprite.enabled = item != "acc_mask01";
+		maskSprite.enabled = item != DEFAULT_MASK_SPRITE;
 		return maskSprite.enabled;
 	}
 
@@ -756,9 +756,9 @@ public class Character : MonoBehaviour
 		if (pickup == Enums.PickupType.GHOST)
 		{
 			ghostMaskSprite.enabled = false;
-			hatSprite.enabled = hatSprite.spriteName != "acc_hat01";
-			glassesSprite.enabled = glassesSprite.spriteName != "acc_glasses01";
-			maskSprite.enabled = maskSprite.spriteName != "acc_mask01";
+			hatSprite.enabled = hatSprite.spriteName != DEFAULT_HAT_SPRITE;
+			glassesSprite.enabled = glassesSprite.spriteName != DEFAULT_GLASSES_SPRITE;
+			maskSprite.enabled = maskSprite.spriteName != DEFAULT_MASK_SPRITE;
 		}
 	}
 
@@ -866,17 +866,17 @@ public class Character : MonoBehaviour
 		StartRunning();
 		// Switching to a nanny with no hat, or with another bow, gives this nanny's bow; switching
 		// away drops a bow that belongs to another nanny.
-		if ((mInfo.prefix == "nanny01_" || mInfo.prefix == "nanny03_") && (hatSprite.spriteName == "acc_hat01" || hatSprite.spriteName.EndsWith("_bow")))
+		if ((mInfo.prefix == "nanny01_" || mInfo.prefix == "nanny03_") && (hatSprite.spriteName == DEFAULT_HAT_SPRITE || hatSprite.spriteName.EndsWith("_bow")))
 		{
 			hatSprite.spriteName = mInfo.prefix + "bow";
 		}
 		else if ((mInfo.prefix != "nanny01_" && hatSprite.spriteName == "nanny01_bow") || (mInfo.prefix != "nanny03_" && hatSprite.spriteName == "nanny03_bow"))
 		{
-			hatSprite.spriteName = "acc_hat01";
+			hatSprite.spriteName = DEFAULT_HAT_SPRITE;
 		}
-		hatSprite.enabled = hatSprite.spriteName != "acc_hat01";
-		maskSprite.enabled = maskSprite.spriteName != "acc_mask01";
-		glassesSprite.enabled = glassesSprite.spriteName != "acc_glasses01";
+		hatSprite.enabled = hatSprite.spriteName != DEFAULT_HAT_SPRITE;
+		maskSprite.enabled = maskSprite.spriteName != DEFAULT_MASK_SPRITE;
+		glassesSprite.enabled = glassesSprite.spriteName != DEFAULT_GLASSES_SPRITE;
 		// The gameover scene's menu goat keeps defaultSpriteState; store and other menu goats use
 		// the smile face.
 		if (loadAsStoreItem || (loadAsMenuItem && Application.loadedLevelName != "gameover"))
