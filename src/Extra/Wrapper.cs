@@ -11,9 +11,9 @@ namespace Extra
 
         private static bool CheckDumpGameObject(GameObject inChild, GameObject inParent, string inName, string inNameParent)
         {
-            if (inChild.name.Equals(inName) == true && 
-                inParent.name.Equals(inNameParent) == true &&
-                inChild.activeSelf == true)
+            if (inChild.name.Equals(inName) && 
+                inParent.name.Equals(inNameParent) &&
+                inChild.activeSelf)
             {
                 // Only active objects are switched off, so the method returns false for objects
                 // already inactive.
@@ -27,8 +27,8 @@ namespace Extra
 
         private static void CheckDumpGameObject(GameObject inChild, string inName)
         {
-            if (inChild.name.Equals(inName) == true && 
-                inChild.activeSelf == true)
+            if (inChild.name.Equals(inName) && 
+                inChild.activeSelf)
             {
                 inChild.SetActive(false);
             }
@@ -58,15 +58,15 @@ namespace Extra
             // The grandparent is checked for null first because the top two levels of the walk
             // pass null ancestors and would otherwise throw.
             return inGrandParent != null &&
-                   inGrandParent.name.Equals(inNameGrandParent) == true &&
+                   inGrandParent.name.Equals(inNameGrandParent) &&
                    Wrapper.CheckDumpGameObject(inChild, inParent, inName, inNameParent);
         }
 
         private static bool CheckGameObject(GameObject inChild, GameObject inParent, GameObject inGrandParent, string inName, string inNameParent, string inNameGrandParent)
         {
-            if (inChild.name.Equals(inName) == true &&
-                inParent.name.Equals(inNameParent) == true &&
-                inGrandParent.name.Equals(inNameGrandParent) == true)
+            if (inChild.name.Equals(inName) &&
+                inParent.name.Equals(inNameParent) &&
+                inGrandParent.name.Equals(inNameGrandParent))
             {
                 return true;
             }
@@ -82,7 +82,7 @@ namespace Extra
             {
                 if (inParent == null &&
                     inGrandParent == null &&
-                    inChild.name.Equals("more_nick_button") == true)
+                    inChild.name.Equals("more_nick_button"))
                 {
                     // Entry calls pass null parent and grandparent, so only the starting object
                     // can trigger this; the root walk passes "ROOT: " and a null parent, so a root
